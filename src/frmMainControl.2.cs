@@ -22,8 +22,8 @@ namespace QuadeRio
             try
             {
                 //Create new PST file at the selected path.  
-                PersonalStorage pstNew = PersonalStorage.Create(c42fa83b070756ea54f2e02779d42d20b.Text.Trim(), FileFormatVersion.Unicode);
-                pstNew.Store.ChangeDisplayName(c2a3790b033dc5441d68183e44e2aea7c.FileName);
+                PersonalStorage pstNew = PersonalStorage.Create(txtTargetPath.Text.Trim(), FileFormatVersion.Unicode);
+                pstNew.Store.ChangeDisplayName(saveFileDialog1.FileName);
 
                 // Each file path is assumed to start with this directory plus one backslash, so
                 // cutting iLen + 1 characters leaves the path below it.
@@ -58,7 +58,7 @@ namespace QuadeRio
 
                         // Cancellation is checked once per file, before any folder is made.
                         // Breaking out still disposes the PST and shows the cancelled message.
-                        if (c7a108b132cfd289d99e5473cd119c4fb)
+                        if (blStopConvert)
                             break;
 
                         //Default base directory
@@ -135,7 +135,7 @@ namespace QuadeRio
                                     strBuffer = strBuffer.Remove(0, strBuffer.Length - 40);
                                     strBuffer = "..." + strBuffer;
                                 }
-                                c57c9a5d275f029709443a921c41c6f57 = strBuffer;
+                                m_strExportStatisticsFileName = strBuffer;
                             }
 
                             // This matches only "\Mail\" with a backslash on both sides, never at
@@ -203,23 +203,23 @@ namespace QuadeRio
 
                 string strBuffer2;
 
-                if (c7a108b132cfd289d99e5473cd119c4fb)
+                if (blStopConvert)
                     strBuffer2 = "The PST Conversion was Cancelled\n\n";
                 else
                     strBuffer2 = "The PST Conversion is Complete.\n\n";
 
-                strBuffer2 += "Output file is: " + c42fa83b070756ea54f2e02779d42d20b.Text.Trim();
+                strBuffer2 += "Output file is: " + txtTargetPath.Text.Trim();
 
                 string strFolderPath = string.Empty;
                 // The kept path ends with the backslash. Example: "C:\Out\a.pst" gives "C:\Out\".
-                int lastPos = c42fa83b070756ea54f2e02779d42d20b.Text.LastIndexOf('\\');
+                int lastPos = txtTargetPath.Text.LastIndexOf('\\');
                 if (lastPos != -1)
                 {//directory without the file name
-                    strFolderPath = c42fa83b070756ea54f2e02779d42d20b.Text.Substring(0);
+                    strFolderPath = txtTargetPath.Text.Substring(0);
                     strFolderPath = strFolderPath.Remove(lastPos + 1);
                 }
 
-                RestoreControls();
+                gotoDefaultStatus();
 
                 TopMostMessageBox.Show(strBuffer2, strMessageBoxCaption);
 
@@ -243,7 +243,7 @@ namespace QuadeRio
                 // finished.
                 try
                 {
-                    Process proc2 = Process.Start(getOutlookPath(c42fa83b070756ea54f2e02779d42d20b.Text.Trim()));
+                    Process proc2 = Process.Start(getOutlookPath(txtTargetPath.Text.Trim()));
                 }
                 catch
                 { 
@@ -253,7 +253,7 @@ namespace QuadeRio
             {
                 DialogResult result = MessageBox.Show(ex.Message);
 
-                RestoreControls();
+                gotoDefaultStatus();
             }
         }
 

@@ -8,7 +8,7 @@ namespace QuadeRio
 
     public partial class frmMainControl : Form
     {
-        private string f_MakeFileName(
+        private string GetEmailFileName(
           MailMessage objMMessage,
           int iCount,
           string sFilePathName)
@@ -88,7 +88,7 @@ namespace QuadeRio
 
             // Option 0 keeps only the source file's name without folder or extension, so
             // "C:\mail\msg1.eml" gives "msg1". A path with no backslash leaves the name empty.
-            if (this.c43d58601938244b9b81a0d15e21407ae == 0)
+            if (this.indexdatefolder == 0)
             {
                 string empty10 = string.Empty;
                 int num = sFilePathName.LastIndexOf('\\');
@@ -102,25 +102,25 @@ namespace QuadeRio
                 }
                 empty9 = empty10;
             }
-            else if (this.c43d58601938244b9b81a0d15e21407ae == 1)
+            else if (this.indexdatefolder == 1)
                 empty9 = empty2 + "_" + empty3 + "::" + empty4 + "::" + empty5;
-            else if (this.c43d58601938244b9b81a0d15e21407ae == 2)
+            else if (this.indexdatefolder == 2)
                 empty9 = empty1 + "_" + empty2 + "_" + empty5 + "::" + empty4 + "::" + empty3;
-            else if (this.c43d58601938244b9b81a0d15e21407ae == 3)
+            else if (this.indexdatefolder == 3)
                 empty9 = empty1 + "_" + empty2 + "_" + empty3 + "::" + empty4 + "::" + empty5;
-            else if (this.c43d58601938244b9b81a0d15e21407ae == 4)
+            else if (this.indexdatefolder == 4)
                 empty9 = empty3 + "::" + empty4 + "::" + empty5 + "_" + empty1 + "_" + empty2;
-            else if (this.c43d58601938244b9b81a0d15e21407ae == 5)
+            else if (this.indexdatefolder == 5)
                 empty9 = empty5 + "::" + empty4 + "::" + empty3 + "_" + empty6 + "_" + empty7 + "_" + empty8 + "_" + empty1 + "_" + empty2;
-            else if (this.c43d58601938244b9b81a0d15e21407ae == 6)
+            else if (this.indexdatefolder == 6)
                 empty9 = empty5 + "::" + empty4 + "::" + empty3 + "::" + empty6 + empty7;
-            else if (this.c43d58601938244b9b81a0d15e21407ae == 7)
+            else if (this.indexdatefolder == 7)
                 empty9 = empty1 + "_" + empty5 + "::" + empty4 + "::" + empty3 + "::" + empty6 + empty7;
-            else if (this.c43d58601938244b9b81a0d15e21407ae == 8)
+            else if (this.indexdatefolder == 8)
                 empty9 = empty4 + "::" + empty3 + "::" + empty5 + "_" + empty2 + "_" + empty1;
-            else if (this.c43d58601938244b9b81a0d15e21407ae == 9)
+            else if (this.indexdatefolder == 9)
                 empty9 = empty5 + "::" + empty4 + "::" + empty3 + "_" + empty1 + "_" + empty2;
-            else if (this.c43d58601938244b9b81a0d15e21407ae == 10)
+            else if (this.indexdatefolder == 10)
                 empty9 = iCount.ToString();
             // Any option value outside 0 to 10 returns an empty string.
             return empty9;

@@ -10,9 +10,7 @@ using Aspose.Email.Outlook.Pst;
 using Aspose.Email.Formats.Mbox;
 using Aspose.Email.Mail;
 using Aspose.Email.Outlook;
-using Aspose.Email.Imap;
 using Aspose.Email.Printing;
-using Aspose.Email.Exchange;
 
 using SautinSoft;
 
@@ -37,7 +35,7 @@ namespace QuadeRio
     public partial class frmMainControl : System.Windows.Forms.Form
     {
 
-        public void ReadMaildirFolderStructure(int num, int iSavingType, FolderInfo folderInfo_Write, string folderPath, string strTreePath, string strCurrentFolder)
+        public void ReadMaildirFolderStructure(int num, int iSavingType, FolderInfo folderInfo_Write, string folderPath, string strTreePath, string strCurrentFolder, MailMessage eml_msg = null)
         {
             try
             {
@@ -53,12 +51,12 @@ namespace QuadeRio
                     string mboxFile = folderPath + @"\" + strindex + @".mbx";
                     if (!File.Exists(mboxFile))
                     {
-                        if (writer != null)
+                        if (emlWriter != null)
                         {
-                            writer.Dispose();
-                            writer = null;
+                            emlWriter.Dispose();
+                            emlWriter = null;
                         }
-                        writer = new MboxrdStorageWriter(mboxFile, false);
+                        emlWriter = new MboxrdStorageWriter(mboxFile, false);
                     }
                 }
 
@@ -71,7 +69,8 @@ namespace QuadeRio
 
                     //Convert MailMessage to MapiMessage
 
-                    Aspose.Email.Mail.MailMessage eml_msg = Aspose.Email.Mail.MailMessage.Load(strTreePath);
+                    if (eml_msg == null)
+                        eml_msg = Aspose.Email.Mail.MailMessage.Load(strTreePath);
                     MapiMessage msg = MapiMessage.FromMailMessage(eml_msg);
 
                     MailMessageInterpretor mmInterpretor = MailMessageInterpretorFactory.Instance.GetIntepretor(msg.MessageClass);
@@ -360,13 +359,14 @@ namespace QuadeRio
 
                         if (iSavingType == 4)
                         {
-                            writer.WriteMessage(mm);
+                            emlWriter.WriteMessage(mm);
                         }
 
                         if (iSavingType == 5)
                         {
 
                             //Convert .msg to .html, then .html to .pdf
+                            Directory.CreateDirectory(folderPath + @"\TEMP");
 
                             string strConvert_MSG_EML = folderPath + @"\" + num.ToString() + ".msg";
 
@@ -1104,7 +1104,7 @@ namespace QuadeRio
                                     checkDOCFile = folderPath + @"\" + num.ToString() + ".doc";
 
 
-                                objUseOffice.ConvertFile(strConvert_EML_HTML, checkDOCFile, UseOffice.eDirection.HTML_to_DOC);
+                                useOffice.ConvertFile(strConvert_EML_HTML, checkDOCFile, UseOffice.eDirection.HTML_to_DOC);
 
                                 if (File.Exists(strConvert_EML_HTML))
                                     File.Delete(strConvert_EML_HTML);
@@ -1327,7 +1327,7 @@ namespace QuadeRio
                                     checkDOCFile = folderPath + @"\" + num.ToString() + ".docx";
 
 
-                                objUseOffice.ConvertFile(strConvert_EML_HTML, checkDOCFile, UseOffice.eDirection.HTML_to_DOCX);
+                                useOffice.ConvertFile(strConvert_EML_HTML, checkDOCFile, UseOffice.eDirection.HTML_to_DOCX);
                                    
                                 if (File.Exists(strConvert_EML_HTML))
                                     File.Delete(strConvert_EML_HTML);
@@ -1374,8 +1374,8 @@ namespace QuadeRio
                                     Domino.NotesRichTextItem rt;
 
 
-                                    ns = notesSession.CreateStream();
-                                    notesDocument = notesDatabase.CreateDocument();
+                                    ns = ls_NotesSession.CreateStream();
+                                    notesDocument = DestTemplateDbObj.CreateDocument();
 
                                     notesDocument.ReplaceItemValue("Form", "Memo");
 
@@ -1393,7 +1393,7 @@ namespace QuadeRio
 
                                     entity.SetContentFromBytes(ns, "text/html; charset=UTF-8", 0);
 
-                                    notesSession.ConvertMime = true;
+                                    ls_NotesSession.ConvertMime = true;
 
                                     rt = notesDocument.CreateRichTextItem("Body");
                                     foreach (Attachment attach in mm.Attachments)

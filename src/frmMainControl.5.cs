@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using Aspose.Email.Formats.Mbox;
 using Aspose.Email.Mail;
-using Aspose.Email.Mime;
-using UseOffice;
 
 namespace QuadeRio
 {
@@ -60,14 +58,14 @@ namespace QuadeRio
                         // This is checked after the probe but before any destination folder is
                         // made for this file. The break ends the whole walk, and the summary below
                         // then reads "Migration Stopped".
-                        if (c7a108b132cfd289d99e5473cd119c4fb == true) break;
+                        if (blStopConvert == true) break;
                         #region Generate source files properties
 
                         // File Name - Source
                         string strSrcFileName = string.Empty;
                         int iFileName = srcMboxFiles[i].ToString().LastIndexOf('\\');
                         // The display name is updated only when the path holds a backslash.
-                        // Otherwise c57c9a5d275f029709443a921c41c6f57 keeps the previous file's
+                        // Otherwise m_strExportStatisticsFileName keeps the previous file's
                         // name.
                         if (iFileName != -1)
                         {
@@ -81,7 +79,7 @@ namespace QuadeRio
                                 lblCurrentFile1 = lblCurrentFile1.Remove(0, lblCurrentFile1.Length - 40);
                                 lblCurrentFile1 = "..." + lblCurrentFile1;
                             }
-                            c57c9a5d275f029709443a921c41c6f57 = lblCurrentFile1;
+                            m_strExportStatisticsFileName = lblCurrentFile1;
                             // This strips only the final extension: "Inbox.sbd.mbox" becomes
                             // "Inbox.sbd", and a name without a dot is left as is.
                             iFileName = strSrcFileName.ToString().LastIndexOf('.');
@@ -114,7 +112,7 @@ namespace QuadeRio
                             // subfolders create any missing parents too.
                             try
                             {
-                                strMainFolder = c42fa83b070756ea54f2e02779d42d20b.Text + "\\" + strMainFolder;
+                                strMainFolder = txtTargetPath.Text + "\\" + strMainFolder;
                                 if (!Directory.Exists(strMainFolder))
                                 {
                                     DirectoryInfo oDirectoryInfo = Directory.CreateDirectory(strMainFolder);
@@ -124,7 +122,7 @@ namespace QuadeRio
                         }
                         else
                         {
-                            strMainFolder = c42fa83b070756ea54f2e02779d42d20b.Text;
+                            strMainFolder = txtTargetPath.Text;
                         }
                         #endregion Create main destination folder
 
@@ -223,10 +221,10 @@ namespace QuadeRio
                 string strNext = "";
                 // The same flag that ended the loop early picks the wording, so a stopped run
                 // still shows its destination and opens it.
-                if (c7a108b132cfd289d99e5473cd119c4fb) strNext = "Migration Stopped\n";
+                if (blStopConvert) strNext = "Migration Stopped\n";
                 else strNext = "Migration Completed.\n";
-                strNext += "\rCloud file(s) are saved at: " + c42fa83b070756ea54f2e02779d42d20b.Text.Trim();
-                string strPath = c42fa83b070756ea54f2e02779d42d20b.Text;
+                strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim();
+                string strPath = txtTargetPath.Text;
                 ActivateWindow();
                 DialogResult RetVal = TopMostMessageBox.Show(strNext, strMessageBoxCaption);
                 if (blDemo)
@@ -244,7 +242,7 @@ namespace QuadeRio
                 // handler's message box after a run that has finished.
                 try
                 {
-                    Process.Start(GetDefaultBrowser(c42fa83b070756ea54f2e02779d42d20b.Text.Trim()));
+                    Process.Start(GetDefaultBrowser(txtTargetPath.Text.Trim()));
                 }
                 catch { }
             }
@@ -291,7 +289,7 @@ namespace QuadeRio
                         #endregion
                         // Ending here skips the increment below, and the summary then reports
                         // "Migration Stopped".
-                        if (c7a108b132cfd289d99e5473cd119c4fb == true) break;
+                        if (blStopConvert == true) break;
                         #region Generate source files properties
 
                         // File Name - Source
@@ -306,7 +304,7 @@ namespace QuadeRio
                                 lblCurrentFile1 = lblCurrentFile1.Remove(0, lblCurrentFile1.Length - 40);
                                 lblCurrentFile1 = "..." + lblCurrentFile1;
                             }
-                            c57c9a5d275f029709443a921c41c6f57 = lblCurrentFile1;
+                            m_strExportStatisticsFileName = lblCurrentFile1;
                             iFileName = strSrcFileName.ToString().LastIndexOf('.');
                             if (iFileName != -1) strSrcFileName = strSrcFileName.ToString().Substring(0, iFileName);
                         }
@@ -327,14 +325,14 @@ namespace QuadeRio
                             strMainFolder = strRootFolder;
                             try
                             {
-                                strMainFolder = c42fa83b070756ea54f2e02779d42d20b.Text + "\\" + strMainFolder;
+                                strMainFolder = txtTargetPath.Text + "\\" + strMainFolder;
                                 if (!Directory.Exists(strMainFolder)) Directory.CreateDirectory(strMainFolder);
                             }
                             catch { }
                         }
                         else
                         {
-                            strMainFolder = c42fa83b070756ea54f2e02779d42d20b.Text;
+                            strMainFolder = txtTargetPath.Text;
                         }
                         #endregion Create main destination folder
 
@@ -419,10 +417,10 @@ namespace QuadeRio
                     i++;
                 }
                 string strNext = "";
-                if (c7a108b132cfd289d99e5473cd119c4fb) strNext = "Migration Stopped\n";
+                if (blStopConvert) strNext = "Migration Stopped\n";
                 else strNext = "Migration Completed.\n";
-                strNext += "\rCloud file(s) are saved at: " + c42fa83b070756ea54f2e02779d42d20b.Text.Trim();
-                string strPath = c42fa83b070756ea54f2e02779d42d20b.Text;
+                strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim();
+                string strPath = txtTargetPath.Text;
                 ActivateWindow();
                 DialogResult RetVal = TopMostMessageBox.Show(strNext, strMessageBoxCaption);
                 if (blDemo)
@@ -436,7 +434,7 @@ namespace QuadeRio
                 }
                 try
                 {
-                    Process.Start(GetDefaultBrowser(c42fa83b070756ea54f2e02779d42d20b.Text.Trim()));
+                    Process.Start(GetDefaultBrowser(txtTargetPath.Text.Trim()));
                 }
                 catch { }
             }
@@ -484,7 +482,7 @@ namespace QuadeRio
 
                         // Stopping here, before any folder is made for the current file, leaves
                         // that file and all later ones untouched.
-                        if (c7a108b132cfd289d99e5473cd119c4fb == true) break;
+                        if (blStopConvert == true) break;
                         #region Generate source files properties
 
                         // File Name - Source
@@ -499,7 +497,7 @@ namespace QuadeRio
                                 lblCurrentFile1 = lblCurrentFile1.Remove(0, lblCurrentFile1.Length - 40);
                                 lblCurrentFile1 = "..." + lblCurrentFile1;
                             }
-                            c57c9a5d275f029709443a921c41c6f57 = lblCurrentFile1;
+                            m_strExportStatisticsFileName = lblCurrentFile1;
                             iFileName = strSrcFileName.ToString().LastIndexOf('.');
                             if (iFileName != -1) strSrcFileName = strSrcFileName.ToString().Substring(0, iFileName);
                         }
@@ -520,7 +518,7 @@ namespace QuadeRio
                             strMainFolder = strRootFolder;
                             try
                             {
-                                strMainFolder = c42fa83b070756ea54f2e02779d42d20b.Text + "\\" + strMainFolder;
+                                strMainFolder = txtTargetPath.Text + "\\" + strMainFolder;
                                 if (!Directory.Exists(strMainFolder))
                                 {
                                     Directory.CreateDirectory(strMainFolder);
@@ -530,7 +528,7 @@ namespace QuadeRio
                         }
                         else
                         {
-                            strMainFolder = c42fa83b070756ea54f2e02779d42d20b.Text;
+                            strMainFolder = txtTargetPath.Text;
                         }
                         #endregion Create main destination folder
 
@@ -614,10 +612,10 @@ namespace QuadeRio
                     i++;
                 }
                 string strNext = "";
-                if (c7a108b132cfd289d99e5473cd119c4fb) strNext = "Migration Stopped\n";
+                if (blStopConvert) strNext = "Migration Stopped\n";
                 else strNext = "Migration Completed.\n";
-                strNext += "\rCloud file(s) are saved at: " + c42fa83b070756ea54f2e02779d42d20b.Text.Trim();
-                string strPath = c42fa83b070756ea54f2e02779d42d20b.Text;
+                strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim();
+                string strPath = txtTargetPath.Text;
                 ActivateWindow();
                 DialogResult RetVal = TopMostMessageBox.Show(strNext, strMessageBoxCaption);
                 if (blDemo)
@@ -631,7 +629,7 @@ namespace QuadeRio
                 }
                 try
                 {
-                    Process.Start(GetDefaultBrowser(c42fa83b070756ea54f2e02779d42d20b.Text.Trim()));
+                    Process.Start(GetDefaultBrowser(txtTargetPath.Text.Trim()));
                 }
                 catch { }
             }
@@ -677,7 +675,7 @@ namespace QuadeRio
 
                         // A break here ends the for loop without touching the current file, so the
                         // summary reports "Migration Stopped".
-                        if (c7a108b132cfd289d99e5473cd119c4fb == true) break;
+                        if (blStopConvert == true) break;
                         #region Generate source files properties
 
                         // File Name - Source
@@ -692,7 +690,7 @@ namespace QuadeRio
                                 lblCurrentFile1 = lblCurrentFile1.Remove(0, lblCurrentFile1.Length - 40);
                                 lblCurrentFile1 = "..." + lblCurrentFile1;
                             }
-                            c57c9a5d275f029709443a921c41c6f57 = lblCurrentFile1;
+                            m_strExportStatisticsFileName = lblCurrentFile1;
                             iFileName = strSrcFileName.ToString().LastIndexOf('.');
                             if (iFileName != -1) strSrcFileName = strSrcFileName.ToString().Substring(0, iFileName);
                         }
@@ -713,7 +711,7 @@ namespace QuadeRio
                             strMainFolder = strRootFolder;
                             try
                             {
-                                strMainFolder = c42fa83b070756ea54f2e02779d42d20b.Text + "\\" + strMainFolder;
+                                strMainFolder = txtTargetPath.Text + "\\" + strMainFolder;
                                 if (!Directory.Exists(strMainFolder))
                                 {
                                     DirectoryInfo oDirectoryInfo = Directory.CreateDirectory(strMainFolder);
@@ -723,7 +721,7 @@ namespace QuadeRio
                         }
                         else
                         {
-                            strMainFolder = c42fa83b070756ea54f2e02779d42d20b.Text;
+                            strMainFolder = txtTargetPath.Text;
                         }
                         #endregion Create main destination folder
 
@@ -804,10 +802,10 @@ namespace QuadeRio
                     catch { }
                 }
                 string strNext = "";
-                if (c7a108b132cfd289d99e5473cd119c4fb) strNext = "Migration Stopped\n";
+                if (blStopConvert) strNext = "Migration Stopped\n";
                 else strNext = "Migration Completed.\n";
-                strNext += "\rCloud file(s) are saved at: " + c42fa83b070756ea54f2e02779d42d20b.Text.Trim();
-                string strPath = c42fa83b070756ea54f2e02779d42d20b.Text;
+                strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim();
+                string strPath = txtTargetPath.Text;
                 ActivateWindow();
                 DialogResult RetVal = TopMostMessageBox.Show(strNext, strMessageBoxCaption);
                 if (blDemo)
@@ -820,7 +818,7 @@ namespace QuadeRio
                 if (Directory.Exists(strPath)) Process.Start("EXPLORER.EXE ", "\"" + strPath + "\"");
                 try
                 {
-                    Process p = Process.Start(GetDefaultBrowser(c42fa83b070756ea54f2e02779d42d20b.Text.Trim()));
+                    Process p = Process.Start(GetDefaultBrowser(txtTargetPath.Text.Trim()));
                 }
                 catch { }
             }

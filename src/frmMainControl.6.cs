@@ -12,7 +12,7 @@ namespace QuadeRio
     {
         /// <summary>
         /// Converts every entry of srcMboxFiles, rebuilding the source folder tree under the
-        /// destination root held in c42fa83b070756ea54f2e02779d42d20b.Text. Each entry is probed
+        /// destination root held in txtTargetPath.Text. Each entry is probed
         /// first: one that yields a first message is read as an mbox store, otherwise it goes to
         /// ReadMaildirFolderStructure. Both branches pass the same code (7), so a change to it must
         /// be made in both.
@@ -25,9 +25,9 @@ namespace QuadeRio
                 {
                     // A failure to create or license the converter is swallowed and conversion
                     // goes on. If InitWord then throws, that is swallowed as well.
-                    c944fc6c13ea5b6c602a7cf1b7d9a7ab5 = new SautinSoft.UseOffice();
+                    useOffice = new SautinSoft.UseOffice();
                     // specify your serial number here
-                    c944fc6c13ea5b6c602a7cf1b7d9a7ab5.Serial = "YOUR-SERIAL-NUMBER";
+                    useOffice.Serial = "YOUR-SERIAL-NUMBER";
                 }
 #pragma warning disable 0168
                 catch (System.Exception exc)
@@ -39,7 +39,7 @@ namespace QuadeRio
 
                 try
                 {
-                    iError = c944fc6c13ea5b6c602a7cf1b7d9a7ab5.InitWord();
+                    iError = useOffice.InitWord();
                     // A result of 4 shows a message and returns before any file is processed or
                     // any completion message is shown.
                     if (iError == 4)
@@ -86,7 +86,7 @@ namespace QuadeRio
                         // The stop flag is checked after the probe but before any folder is
                         // created, so a stop leaves no empty output folder for the current entry.
                         // Break still falls through to CloseWord and the completion messages.
-                        if (c7a108b132cfd289d99e5473cd119c4fb == true)
+                        if (blStopConvert == true)
                         {
                             break;
                         }
@@ -106,9 +106,9 @@ namespace QuadeRio
                                 shortName = shortName.Remove(0, shortName.Length - 40);
                                 shortName = "`\x07%..\x03D;xz\'}y\x00q\t\n\x0c" + shortName;
                             }
-                            // The shortened name is published to c57c9a5d275f029709443a921c41c6f57
+                            // The shortened name is published to m_strExportStatisticsFileName
                             // before the entry is processed.
-                            c57c9a5d275f029709443a921c41c6f57 = shortName;
+                            m_strExportStatisticsFileName = shortName;
 
                             nPos = strSrcFileName.ToString().LastIndexOf('.');
                             if (nPos != -1)
@@ -139,7 +139,7 @@ namespace QuadeRio
                                 // output level. Example: source "C:\Mail" with destination
                                 // "D:\Out" gives "D:\Out\Mail". A failed create is swallowed; the
                                 // nested creates below then fail inside the per-file catch.
-                                strDestPath = c42fa83b070756ea54f2e02779d42d20b.Text + '\\' + strDestPath;
+                                strDestPath = txtTargetPath.Text + '\\' + strDestPath;
                                 if (System.IO.Directory.Exists(strDestPath) == false)
                                 {
                                     System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strDestPath);
@@ -155,7 +155,7 @@ namespace QuadeRio
                         {
                             // With no separator in the source directory, output goes straight
                             // under the destination root.
-                            strDestPath = c42fa83b070756ea54f2e02779d42d20b.Text;
+                            strDestPath = txtTargetPath.Text;
                         }
 
                         String strSrcMboxChildDirectoryRelativeName;
@@ -264,7 +264,7 @@ namespace QuadeRio
                 // loop.
                 try
                 {
-                    c944fc6c13ea5b6c602a7cf1b7d9a7ab5.CloseWord();
+                    useOffice.CloseWord();
                 }
 #pragma warning disable 0168
                 catch (System.Exception exc)
@@ -275,15 +275,15 @@ namespace QuadeRio
                 String strMessageComplete;
                 // The wording depends on whether the run was stopped. The trimmed destination root
                 // is always appended to the end.
-                if (c7a108b132cfd289d99e5473cd119c4fb == true)
+                if (blStopConvert == true)
                     strMessageComplete = "f\nax4\"i=yy|x2 ,~:u-b:<t/+:\x14#'.-664233)6e*$9<10`;9=>1\n5\r\x0b\":&&\"k\vx}ytp y\x0d\x05{~{\x04{ }\x00\'`&!8hq`i\x7f{%t}h}tv`tTo`oB~beb{up{uWh";
                 else
                     strMessageComplete = "`u|9u0X woy{v=d&l|p;(m}w3/!a}b a9>5l)j$*\"<`d|3rrs6&wsn:rpp)t";
                 strMessageComplete = strMessageComplete + "f\x0c\"c2)~'-i!{\"q `!*)f'x(mb*:9d/jc(n{+p8/#\"`e<ucyz~.,{~f{}z=|,\x03%js|qdsv+3x{q{x2}z>x{~j{**d\'c fhuiu&\'`7)i?y";
-                strMessageComplete = strMessageComplete + c42fa83b070756ea54f2e02779d42d20b.Text.Trim();
+                strMessageComplete = strMessageComplete + txtTargetPath.Text.Trim();
                 // tmpDir keeps the untrimmed text, so the existence check and the folder opening
                 // use the value exactly as entered.
-                string tmpDir = c42fa83b070756ea54f2e02779d42d20b.Text;
+                string tmpDir = txtTargetPath.Text;
                 // Word objects are released before the modal completion box, so they are not held
                 // while it waits for the user.
                 destroyWord();
@@ -301,7 +301,7 @@ namespace QuadeRio
                 // message box.
                 try
                 {
-                    Process p = Process.Start(GetStatusLogFilePath(c42fa83b070756ea54f2e02779d42d20b.Text.Trim()));
+                    Process p = Process.Start(GetStatusLogFilePath(txtTargetPath.Text.Trim()));
                 }
                 catch
                 {
@@ -324,9 +324,9 @@ namespace QuadeRio
             {
                 try
                 {
-                    c944fc6c13ea5b6c602a7cf1b7d9a7ab5 = new SautinSoft.UseOffice();
+                    useOffice = new SautinSoft.UseOffice();
                     // specify your serial number here
-                    c944fc6c13ea5b6c602a7cf1b7d9a7ab5.Serial = "YOUR-SERIAL-NUMBER";
+                    useOffice.Serial = "YOUR-SERIAL-NUMBER";
                 }
 #pragma warning disable 0168
                 catch (System.Exception exc)
@@ -338,7 +338,7 @@ namespace QuadeRio
 
                 try
                 {
-                    iError = c944fc6c13ea5b6c602a7cf1b7d9a7ab5.InitWord();
+                    iError = useOffice.InitWord();
                     // A result of 4 returns before any file is processed.
                     if (iError == 4)
                     {
@@ -378,7 +378,7 @@ namespace QuadeRio
                         }
 
                         // Stop is honoured after the probe and before any folder is created.
-                        if (c7a108b132cfd289d99e5473cd119c4fb == true)
+                        if (blStopConvert == true)
                         {
                             break;
                         }
@@ -396,7 +396,7 @@ namespace QuadeRio
                                 shortName = shortName.Remove(0, shortName.Length - 40);
                                 shortName = "`\x07%..\x03D;xz\'}y\x00q\t\n\x0c" + shortName;
                             }
-                            c57c9a5d275f029709443a921c41c6f57 = shortName;
+                            m_strExportStatisticsFileName = shortName;
 
                             nPos = strSrcFileName.ToString().LastIndexOf('.');
                             if (nPos != -1)
@@ -423,7 +423,7 @@ namespace QuadeRio
 
                             try
                             {
-                                strDestPath = c42fa83b070756ea54f2e02779d42d20b.Text + '\\' + strDestPath;
+                                strDestPath = txtTargetPath.Text + '\\' + strDestPath;
                                 if (System.IO.Directory.Exists(strDestPath) == false)
                                 {
                                     System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strDestPath);
@@ -437,7 +437,7 @@ namespace QuadeRio
                         }
                         else
                         {
-                            strDestPath = c42fa83b070756ea54f2e02779d42d20b.Text;
+                            strDestPath = txtTargetPath.Text;
                         }
 
                         String strSrcMboxChildDirectoryRelativeName;
@@ -528,7 +528,7 @@ namespace QuadeRio
                 // Reached after either a stop or a full pass.
                 try
                 {
-                    c944fc6c13ea5b6c602a7cf1b7d9a7ab5.CloseWord();
+                    useOffice.CloseWord();
                 }
 #pragma warning disable 0168
                 catch (System.Exception exc)
@@ -537,13 +537,13 @@ namespace QuadeRio
 
                 }
                 String strMessageComplete;
-                if (c7a108b132cfd289d99e5473cd119c4fb == true)
+                if (blStopConvert == true)
                     strMessageComplete = "f\nax4\"i=yy|x2 ,~:u-b:<t/+:\x14#'.-664233)6e*$9<10`;9=>1\n5\r\x0b\":&&\"k\vx}ytp y\x0d\x05{~{\x04{ }\x00\'`&!8hq`i\x7f{%t}h}tv`tTo`oB~beb{up{uWh";
                 else
                     strMessageComplete = "`u|9u0X woy{v=d&l|p;(m}w3/!a}b a9>5l)j$*\"<`d|3rrs6&wsn:rpp)t";
                 strMessageComplete = strMessageComplete + "f\x0c\"c2)~'-i!{\"q `!*)f'x(mb*:9d/jc(n{+p8/#\"`e<ucyz~.,{~f{}z=|,\x03%js|qdsv+3x{q{x2}z>x{~j{**d\'c fhuiu&\'`7)i?y";
-                strMessageComplete = strMessageComplete + c42fa83b070756ea54f2e02779d42d20b.Text.Trim();
-                string tmpDir = c42fa83b070756ea54f2e02779d42d20b.Text;
+                strMessageComplete = strMessageComplete + txtTargetPath.Text.Trim();
+                string tmpDir = txtTargetPath.Text;
                 // Released before the modal completion box.
                 destroyWord();
                 System.Windows.Forms.DialogResult ddrx = TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
@@ -558,7 +558,7 @@ namespace QuadeRio
                 }
                 try
                 {
-                    Process p = Process.Start(GetStatusLogFilePath(c42fa83b070756ea54f2e02779d42d20b.Text.Trim()));
+                    Process p = Process.Start(GetStatusLogFilePath(txtTargetPath.Text.Trim()));
                 }
                 catch
                 {
@@ -603,7 +603,7 @@ namespace QuadeRio
 
                         // Stop is checked after the probe and before conversion of the current
                         // entry.
-                        if (c7a108b132cfd289d99e5473cd119c4fb == true)
+                        if (blStopConvert == true)
                         {
                             break;
 
@@ -622,7 +622,7 @@ namespace QuadeRio
                                 shortName = shortName.Remove(0, shortName.Length - 40);
                                 shortName = "`\x07%..\x03D;xz\'}y\x00q\t\n\x0c" + shortName;
                             }
-                            c57c9a5d275f029709443a921c41c6f57 = shortName;
+                            m_strExportStatisticsFileName = shortName;
 
                             nPos = strSrcFileName.ToString().LastIndexOf('.');
                             if (nPos != -1)
@@ -633,7 +633,7 @@ namespace QuadeRio
 
                         // All entries share one destination, so the output of every entry lands in
                         // the same place.
-                        strDestPath = c42fa83b070756ea54f2e02779d42d20b.Text;
+                        strDestPath = txtTargetPath.Text;
 
                         if (bFileExists == false)
                         {
@@ -656,16 +656,16 @@ namespace QuadeRio
                 }
                 // Disposed once after the loop rather than per entry, since it lives across all
                 // entries; a null value is skipped.
-                if (ca73d6486d49c8b577141713e3ec0d938 != null)
-                    ca73d6486d49c8b577141713e3ec0d938.Dispose();
+                if (emlWriter != null)
+                    emlWriter.Dispose();
                 String strMessageComplete;
-                if (c7a108b132cfd289d99e5473cd119c4fb == true)
+                if (blStopConvert == true)
                     strMessageComplete = "f\nax4\"i=yy|x2 ,~:u-b:<t/+:\x14#'.-664233)6e*$9<10`;9=>1\n5\r\x0b\":&&\"k\vx}ytp y\x0d\x05{~{\x04{ }\x00\'`&!8hq`i\x7f{%t}h}tv`tTo`oB~beb{up{uWh";
                 else
                     strMessageComplete = "`u|9u0X woy{v=d&l|p;(m}w3/!a}b a9>5l)j$*\"<`d|3rrs6&wsn:rpp)t";
                 strMessageComplete = strMessageComplete + "f\x0c\"c2)~'-i!{\"q `!*)f'x(mb*:9d/jc(n{+p8/#\"`e<ucyz~.,{~f{}z=|,\x03%js|qdsv+3x{q{x2}z>x{~j{**d\'c fhuiu&\'`7)i?y";
-                strMessageComplete = strMessageComplete + c42fa83b070756ea54f2e02779d42d20b.Text.Trim();
-                string tmpDir = c42fa83b070756ea54f2e02779d42d20b.Text;
+                strMessageComplete = strMessageComplete + txtTargetPath.Text.Trim();
+                string tmpDir = txtTargetPath.Text;
                 destroyWord();
                 System.Windows.Forms.DialogResult ddrx = TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
                 if (blDemo == true)
@@ -679,7 +679,7 @@ namespace QuadeRio
                 }
                 try
                 {
-                    Process p = Process.Start(GetStatusLogFilePath(c42fa83b070756ea54f2e02779d42d20b.Text.Trim()));
+                    Process p = Process.Start(GetStatusLogFilePath(txtTargetPath.Text.Trim()));
                 }
                 catch
                 {
@@ -723,7 +723,7 @@ namespace QuadeRio
 
                         // Stop is checked after the probe and before any folder is created for the
                         // current entry.
-                        if (c7a108b132cfd289d99e5473cd119c4fb == true)
+                        if (blStopConvert == true)
                         {
                             break;
                         }
@@ -741,7 +741,7 @@ namespace QuadeRio
                                 shortName = shortName.Remove(0, shortName.Length - 40);
                                 shortName = "`\x07%..\x03D;xz\'}y\x00q\t\n\x0c" + shortName;
                             }
-                            c57c9a5d275f029709443a921c41c6f57 = shortName;
+                            m_strExportStatisticsFileName = shortName;
 
                             nPos = strSrcFileName.ToString().LastIndexOf('.');
                             if (nPos != -1)
@@ -768,7 +768,7 @@ namespace QuadeRio
 
                             try
                             {
-                                strDestPath = c42fa83b070756ea54f2e02779d42d20b.Text + '\\' + strDestPath;
+                                strDestPath = txtTargetPath.Text + '\\' + strDestPath;
                                 if (System.IO.Directory.Exists(strDestPath) == false)
                                 {
                                     System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strDestPath);
@@ -782,7 +782,7 @@ namespace QuadeRio
                         }
                         else
                         {
-                            strDestPath = c42fa83b070756ea54f2e02779d42d20b.Text;
+                            strDestPath = txtTargetPath.Text;
                         }
 
                         String strSrcMboxChildDirectoryRelativeName;
@@ -870,13 +870,13 @@ namespace QuadeRio
                     }
                 }
                 String strMessageComplete;
-                if (c7a108b132cfd289d99e5473cd119c4fb == true)
+                if (blStopConvert == true)
                     strMessageComplete = "f\nax4\"i=yy|x2 ,~:u-b:<t/+:\x14#'.-664233)6e*$9<10`;9=>1\n5\r\x0b\":&&\"k\vx}ytp y\x0d\x05{~{\x04{ }\x00\'`&!8hq`i\x7f{%t}h}tv`tTo`oB~beb{up{uWh";
                 else
                     strMessageComplete = "`u|9u0X woy{v=d&l|p;(m}w3/!a}b a9>5l)j$*\"<`d|3rrs6&wsn:rpp)t";
                 strMessageComplete = strMessageComplete + "f\x0c\"c2)~'-i!{\"q `!*)f'x(mb*:9d/jc(n{+p8/#\"`e<ucyz~.,{~f{}z=|,\x03%js|qdsv+3x{q{x2}z>x{~j{**d\'c fhuiu&\'`7)i?y";
-                strMessageComplete = strMessageComplete + c42fa83b070756ea54f2e02779d42d20b.Text.Trim();
-                string tmpDir = c42fa83b070756ea54f2e02779d42d20b.Text;
+                strMessageComplete = strMessageComplete + txtTargetPath.Text.Trim();
+                string tmpDir = txtTargetPath.Text;
                 // Called even though this method never initialises Word.
                 destroyWord();
                 System.Windows.Forms.DialogResult ddrx = TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
@@ -890,7 +890,7 @@ namespace QuadeRio
                 // Log opening failures are ignored.
                 try
                 {
-                    Process p = Process.Start(GetStatusLogFilePath(c42fa83b070756ea54f2e02779d42d20b.Text.Trim()));
+                    Process p = Process.Start(GetStatusLogFilePath(txtTargetPath.Text.Trim()));
                 }
                 catch
                 {
