@@ -331,7 +331,7 @@ namespace QuadeRio
 
                             strFileName = GetEmailFileName(mm, num, strTreePath);
                             checkEMLFile = folderPath + @"\" + strFileName + ".eml";
-                            if (File.Exists(checkEMLFile))
+                            if (File.Exists(checkEMLFile + (iOutputEMLType == 4 ? ".pdf" : "")))
                             {
                                 checkEMLFile = string.Empty;
                                 checkEMLFile = folderPath + @"\" + strFileName + "_" + num.ToString() + ".eml";

@@ -15,6 +15,7 @@ namespace Aspose.Email.Printing
 
         public void Print(MailMessage message, string path, PrintFormat format)
         {
+            Stubs.Fonts.UnixFontResolver.Install();
             PdfGenerator.GeneratePdf(message.HtmlBody, PageSize.A4).Save(path);
         }
     }

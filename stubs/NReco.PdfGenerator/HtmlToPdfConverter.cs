@@ -9,6 +9,7 @@ namespace NReco.PdfGenerator
     {
         public void GeneratePdfFromFile(string htmlFilePath, string coverHtml, string outputPdfFilePath)
         {
+            Stubs.Fonts.UnixFontResolver.Install();
             TheArtOfDev.HtmlRenderer.PdfSharp.PdfGenerator.GeneratePdf(File.ReadAllText(htmlFilePath), PageSize.A4).Save(outputPdfFilePath);
         }
     }

@@ -43,12 +43,23 @@ namespace QuadeRio.Tests
 
         void AnswerDialogs()
         {
-            foreach (Form open in new List<Form>(OpenForms()))
+            foreach (Form open in OpenForms())
             {
-                if (open == Form || open.IsDisposed)
+                if (open == Form || open.IsDisposed || !open.Visible)
                     continue;
                 string type = open.GetType().Name;
-                Console.WriteLine("open form: " + type + " / " + open.Text);
+                if (type == "MessageBoxForm")
+                {
+                    FieldInfo text = open.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                    lock (Messages)
+                        Messages.Add(text == null ? open.Text : (string)text.GetValue(open));
+                    open.BeginInvoke(new MethodInvoker(() => open.DialogResult = DialogResult.OK));
+                }
+                else if (type == "DialogForm")
+                {
+                    Console.WriteLine("dialog: " + type + " " + open.Text);
+                    open.BeginInvoke(new MethodInvoker(() => open.DialogResult = DialogResult.OK));
+                }
             }
         }
 
