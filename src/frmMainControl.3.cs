@@ -29,7 +29,7 @@ namespace QuadeRio
                 if (objMMessage.Subject.ToString().Length > 0)
                 {
                     string input = objMMessage.Subject.ToString();
-                    input.Trim();
+                    input = input.Trim();
                     // Characters Windows rejects in file names, plus tab and newline, become
                     // underscores; "Re: a/b" gives "Re_ a_b".
                     string newValue1 = input.Replace(':', '_');

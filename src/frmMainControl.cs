@@ -96,6 +96,7 @@ namespace QuadeRio
                 blank += " ";
             }
             this.Text = blank + this.Text.Trim();
+            g.Dispose();
         }
         /// <summary>
         /// Clean up any resources being used.
@@ -184,7 +185,7 @@ namespace QuadeRio
                 if (nMessage.Subject.ToString().Length > 0)
                 {
                     subject = nMessage.Subject.ToString();
-                    subject.Trim();
+                    subject = subject.Trim();
                     subject=subject.Replace(':','_');
                     subject = subject.Replace('*', '_');
                     subject = subject.Replace('?', '_');
@@ -208,7 +209,7 @@ namespace QuadeRio
                 if (nMessage.From.ToString().Length > 0)
                 {
                     from = nMessage.From.ToString();
-                    from.Trim();
+                    from = from.Trim();
                     from=from.Replace(':','_');
                     from = from.Replace('*', '_');
                     from = from.Replace('?', '_');
@@ -429,7 +430,7 @@ namespace QuadeRio
                         try
                         {                            
                             pdf_filename = txtTargetPath.Text + "\\" + fmboxValue_1 + ".nsf";
-                            string destconvertstr = txtTargetPath.Text + "\\" + fmboxValue_1 + ".doc";
+                            string destconvertstr = pdf_filename;
                             appPath = "Notes/" + strLotusVersion + "/tmpl.nsf";  
                             NotesDatabase templateDb = ls_NotesSession.GetDatabase("",appPath,true);
                             // The database is created from the template only when the target file
@@ -439,8 +440,8 @@ namespace QuadeRio
                             {
                                 DestTemplateDbObj = null;
                                 DestTemplateDbObj = templateDb.CreateFromTemplate("", destconvertstr, true, 0);
-                                // Anonymous gets reader access on each newly created database.
-                                DestTemplateDbObj.GrantAccess("Anonymous", Domino.ACLLEVEL.ACLLEVEL_READER);
+                                // Anonymous gets no access to each newly created database, which holds private mail.
+                                DestTemplateDbObj.GrantAccess("Anonymous", Domino.ACLLEVEL.ACLLEVEL_NOACCESS);
                             }
                             string tarPath = txtTargetPath.Text;
                             if (blAppend == false)

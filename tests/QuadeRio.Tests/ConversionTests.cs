@@ -45,12 +45,13 @@ namespace QuadeRio.Tests
         public void NotesWritesOneDatabasePerMailFileWithEveryMessage()
         {
             string output = Run(0);
-            string inbox = File.ReadAllText(System.IO.Path.Combine(output, "Inbox.doc"));
+            string inbox = File.ReadAllText(System.IO.Path.Combine(output, "Inbox.nsf"));
             Assert.Contains("Subject: One", inbox);
             Assert.Contains("Subject: Two", inbox);
             Assert.Contains("ann@example.com", inbox);
             Assert.Contains("Body two", inbox);
-            Assert.Contains("Body four", File.ReadAllText(System.IO.Path.Combine(output, "Sub.sbd_Work.doc")));
+            Assert.Contains("ACL: Anonymous = ACLLEVEL_NOACCESS", inbox);
+            Assert.Contains("Body four", File.ReadAllText(System.IO.Path.Combine(output, "Sub.sbd_Work.nsf")));
         }
 
         [Fact]
