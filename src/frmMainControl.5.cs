@@ -104,7 +104,7 @@ namespace QuadeRio
                             if (strRootFolder.Length > 4)
                             {
                                 string strExtn = strRootFolder.Substring(strRootFolder.Length - 4, 4);
-                                if (strExtn == ".pst") strRootFolder = strRootFolder.Replace(".pst", "");
+                                if (strExtn == ".pst") strRootFolder = strRootFolder.Remove(strRootFolder.Length - 4);
                             }
                             strMainFolder = strRootFolder;
                             // If creating the root folder fails, the error is ignored and
@@ -135,7 +135,7 @@ namespace QuadeRio
                         if (strSourceFile.Length > 4)
                         {
                             string strExtn = strSourceFile.Substring(strSourceFile.Length - 4, 4);
-                            if (strExtn == ".pst") strSourceFile = strSourceFile.Replace(".pst", "");
+                            if (strExtn == ".pst") strSourceFile = strSourceFile.Remove(strSourceFile.Length - 4);
                         }
                         #endregion
                         // This value only decides whether the loop below runs at all, because the
@@ -320,7 +320,7 @@ namespace QuadeRio
                             if (strRootFolder.Length > 4)
                             {
                                 string strExtn = strRootFolder.Substring(strRootFolder.Length - 4, 4);
-                                if (strExtn == ".pst") strRootFolder = strRootFolder.Replace(".pst", "");
+                                if (strExtn == ".pst") strRootFolder = strRootFolder.Remove(strRootFolder.Length - 4);
                             }
                             strMainFolder = strRootFolder;
                             try
@@ -344,7 +344,7 @@ namespace QuadeRio
                         if (strSourceFile.Length > 4)
                         {
                             string strExtn = strSourceFile.Substring(strSourceFile.Length - 4, 4);
-                            if (strExtn == ".pst") strSourceFile = strSourceFile.Replace(".pst", "");
+                            if (strExtn == ".pst") strSourceFile = strSourceFile.Remove(strSourceFile.Length - 4);
                         }
                         #endregion
                         iFileName = strSourceDirectory.ToString().LastIndexOf('\\');
@@ -513,7 +513,7 @@ namespace QuadeRio
                             if (strRootFolder.Length > 4)
                             {
                                 string strExtn = strRootFolder.Substring(strRootFolder.Length - 4, 4);
-                                if (strExtn == ".pst") strRootFolder = strRootFolder.Replace(".pst", "");
+                                if (strExtn == ".pst") strRootFolder = strRootFolder.Remove(strRootFolder.Length - 4);
                             }
                             strMainFolder = strRootFolder;
                             try
@@ -537,7 +537,7 @@ namespace QuadeRio
                         if (strSourceFile.Length > 4)
                         {
                             string strExtn = strSourceFile.Substring(strSourceFile.Length - 4, 4);
-                            if (strExtn == ".pst") strSourceFile = strSourceFile.Replace(".pst", "");
+                            if (strExtn == ".pst") strSourceFile = strSourceFile.Remove(strSourceFile.Length - 4);
                         }
                         #endregion
                         iFileName = strSourceDirectory.ToString().LastIndexOf('\\');
@@ -706,7 +706,7 @@ namespace QuadeRio
                             if (strRootFolder.Length > 4)
                             {
                                 string strExtn = strRootFolder.Substring(strRootFolder.Length - 4, 4);
-                                if (strExtn == ".pst") strRootFolder = strRootFolder.Replace(".pst", "");
+                                if (strExtn == ".pst") strRootFolder = strRootFolder.Remove(strRootFolder.Length - 4);
                             }
                             strMainFolder = strRootFolder;
                             try
@@ -732,7 +732,7 @@ namespace QuadeRio
                         if (strSourceFile.Length > 4)
                         {
                             string strExtn = strSourceFile.Substring(strSourceFile.Length - 4, 4);
-                            if (strExtn == ".pst") strSourceFile = strSourceFile.Replace(".pst", "");
+                            if (strExtn == ".pst") strSourceFile = strSourceFile.Remove(strSourceFile.Length - 4);
                         }
                         #endregion
                         iFileName = strSourceDirectory.ToString().LastIndexOf('\\');

@@ -367,7 +367,7 @@ namespace QuadeRio
                         {
                             string pdf_extension = srcMBoxFileName.Substring(srcMBoxFileName.Length - 4, 4);
                             if (pdf_extension==".pdf")
-                                srcMBoxFileName = srcMBoxFileName.Replace(".pdf", "");
+                                srcMBoxFileName = srcMBoxFileName.Remove(srcMBoxFileName.Length - 4);
                         }
                         int sixindex;
                         sixindex = strSourceDirectory.ToString().LastIndexOf('\\');
