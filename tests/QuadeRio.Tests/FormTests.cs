@@ -90,10 +90,15 @@ namespace QuadeRio.Tests
                     driver.Get<ComboBox>("RadMainCategories").SelectedIndex = 3;
                     return null;
                 });
+                // The first file becomes a pipe, so the worker waits in its probe until Stop has landed.
+                string first = driver.Form.srcMboxFiles[0].ToString().Replace('\\', '/');
+                File.Delete(first);
+                System.Diagnostics.Process.Start("mkfifo", "\"" + first + "\"").WaitForExit();
                 driver.Click("btnConvert_Click", "btnStop_Click");
+                System.Diagnostics.Process.Start("sh", "-c \": > '" + first + "'\"").WaitForExit();
                 driver.Get<System.Threading.Thread>("thMain").Join(60000);
                 Assert.Contains(driver.Messages, m => m.StartsWith("Migration Stopped"));
-                Assert.True(Directory.GetFiles(target, "*.eml", SearchOption.AllDirectories).Length < 5); // the worker may finish the file it holds
+                Assert.Empty(Directory.GetFiles(target, "*.eml", SearchOption.AllDirectories));
             }
         }
     }
