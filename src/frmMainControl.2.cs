@@ -189,11 +189,11 @@ namespace QuadeRio
                     }
                     catch
                     { 
-                    
+                        iFailedItems++;
                     }
 
-                    // Any failure in one file is swallowed, and the loop moves on to the next
-                    // file.
+                    // A failure in one file is counted for the summary, and the loop moves on to
+                    // the next file.
                     iLoop++;
                 }
 
@@ -208,7 +208,7 @@ namespace QuadeRio
                 else
                     strBuffer2 = "The PST Conversion is Complete.\n\n";
 
-                strBuffer2 += "Output file is: " + txtTargetPath.Text.Trim();
+                strBuffer2 += "Output file is: " + txtTargetPath.Text.Trim() + FailureNote();
 
                 string strFolderPath = string.Empty;
                 // The kept path ends with the backslash. Example: "C:\Out\a.pst" gives "C:\Out\".

@@ -1426,7 +1426,7 @@ namespace QuadeRio
                             }
                             catch
                             {
-
+                                iFailedItems++;
                             }
 
 
@@ -1435,11 +1435,11 @@ namespace QuadeRio
 
                     }
                 }
-                catch { }
+                catch { iFailedItems++; }
             }
             catch
             {
-
+                iFailedItems++;
             }
 
 

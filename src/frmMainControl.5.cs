@@ -216,14 +216,14 @@ namespace QuadeRio
 
                         #endregion
                     }
-                    catch { }
+                    catch { iFailedItems++; }
                 }
                 string strNext = "";
                 // The same flag that ended the loop early picks the wording, so a stopped run
                 // still shows its destination and opens it.
                 if (blStopConvert) strNext = "Migration Stopped\n";
                 else strNext = "Migration Completed.\n";
-                strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim();
+                strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim() + FailureNote();
                 string strPath = txtTargetPath.Text;
                 ActivateWindow();
                 DialogResult RetVal = TopMostMessageBox.Show(strNext, strMessageBoxCaption);
@@ -411,7 +411,7 @@ namespace QuadeRio
 
                         #endregion
                     }
-                    catch { }
+                    catch { iFailedItems++; }
                     // The increment sits outside the per-file try, so a file that throws still
                     // advances the loop instead of being retried forever.
                     i++;
@@ -419,7 +419,7 @@ namespace QuadeRio
                 string strNext = "";
                 if (blStopConvert) strNext = "Migration Stopped\n";
                 else strNext = "Migration Completed.\n";
-                strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim();
+                strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim() + FailureNote();
                 string strPath = txtTargetPath.Text;
                 ActivateWindow();
                 DialogResult RetVal = TopMostMessageBox.Show(strNext, strMessageBoxCaption);
@@ -606,7 +606,7 @@ namespace QuadeRio
                         }
                         #endregion
                     }
-                    catch { }
+                    catch { iFailedItems++; }
                     // The increment is outside the try, so a failing file still lets the walk
                     // reach the next entry.
                     i++;
@@ -614,7 +614,7 @@ namespace QuadeRio
                 string strNext = "";
                 if (blStopConvert) strNext = "Migration Stopped\n";
                 else strNext = "Migration Completed.\n";
-                strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim();
+                strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim() + FailureNote();
                 string strPath = txtTargetPath.Text;
                 ActivateWindow();
                 DialogResult RetVal = TopMostMessageBox.Show(strNext, strMessageBoxCaption);
@@ -799,12 +799,12 @@ namespace QuadeRio
                         }
                         #endregion
                     }
-                    catch { }
+                    catch { iFailedItems++; }
                 }
                 string strNext = "";
                 if (blStopConvert) strNext = "Migration Stopped\n";
                 else strNext = "Migration Completed.\n";
-                strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim();
+                strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim() + FailureNote();
                 string strPath = txtTargetPath.Text;
                 ActivateWindow();
                 DialogResult RetVal = TopMostMessageBox.Show(strNext, strMessageBoxCaption);

@@ -258,6 +258,7 @@ namespace QuadeRio
                     catch (System.Exception mye)
 #pragma warning restore 0168
                     {
+                        iFailedItems++;
                     }
                 }
                 // CloseWord runs even after a stop request, because break leaves only the file
@@ -280,7 +281,7 @@ namespace QuadeRio
                 else
                     strMessageComplete = "`u|9u0X woy{v=d&l|p;(m}w3/!a}b a9>5l)j$*\"<`d|3rrs6&wsn:rpp)t";
                 strMessageComplete = strMessageComplete + "f\x0c\"c2)~'-i!{\"q `!*)f'x(mb*:9d/jc(n{+p8/#\"`e<ucyz~.,{~f{}z=|,\x03%js|qdsv+3x{q{x2}z>x{~j{**d\'c fhuiu&\'`7)i?y";
-                strMessageComplete = strMessageComplete + txtTargetPath.Text.Trim();
+                strMessageComplete = strMessageComplete + txtTargetPath.Text.Trim() + FailureNote();
                 // tmpDir keeps the untrimmed text, so the existence check and the folder opening
                 // use the value exactly as entered.
                 string tmpDir = txtTargetPath.Text;
@@ -522,7 +523,7 @@ namespace QuadeRio
                     catch (System.Exception mye)
 #pragma warning restore 0168
                     {
-
+                        iFailedItems++;
                     }
                 }
                 // Reached after either a stop or a full pass.
@@ -542,7 +543,7 @@ namespace QuadeRio
                 else
                     strMessageComplete = "`u|9u0X woy{v=d&l|p;(m}w3/!a}b a9>5l)j$*\"<`d|3rrs6&wsn:rpp)t";
                 strMessageComplete = strMessageComplete + "f\x0c\"c2)~'-i!{\"q `!*)f'x(mb*:9d/jc(n{+p8/#\"`e<ucyz~.,{~f{}z=|,\x03%js|qdsv+3x{q{x2}z>x{~j{**d\'c fhuiu&\'`7)i?y";
-                strMessageComplete = strMessageComplete + txtTargetPath.Text.Trim();
+                strMessageComplete = strMessageComplete + txtTargetPath.Text.Trim() + FailureNote();
                 string tmpDir = txtTargetPath.Text;
                 // Released before the modal completion box.
                 destroyWord();
@@ -652,6 +653,7 @@ namespace QuadeRio
                     catch (System.Exception mye)
 #pragma warning restore 0168
                     {
+                        iFailedItems++;
                     }
                 }
                 // Disposed once after the loop rather than per entry, since it lives across all
@@ -664,7 +666,7 @@ namespace QuadeRio
                 else
                     strMessageComplete = "`u|9u0X woy{v=d&l|p;(m}w3/!a}b a9>5l)j$*\"<`d|3rrs6&wsn:rpp)t";
                 strMessageComplete = strMessageComplete + "f\x0c\"c2)~'-i!{\"q `!*)f'x(mb*:9d/jc(n{+p8/#\"`e<ucyz~.,{~f{}z=|,\x03%js|qdsv+3x{q{x2}z>x{~j{**d\'c fhuiu&\'`7)i?y";
-                strMessageComplete = strMessageComplete + txtTargetPath.Text.Trim();
+                strMessageComplete = strMessageComplete + txtTargetPath.Text.Trim() + FailureNote();
                 string tmpDir = txtTargetPath.Text;
                 destroyWord();
                 System.Windows.Forms.DialogResult ddrx = TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
@@ -866,7 +868,7 @@ namespace QuadeRio
                     catch (System.Exception mye)
 #pragma warning restore 0168
                     {
-
+                        iFailedItems++;
                     }
                 }
                 String strMessageComplete;
@@ -875,7 +877,7 @@ namespace QuadeRio
                 else
                     strMessageComplete = "`u|9u0X woy{v=d&l|p;(m}w3/!a}b a9>5l)j$*\"<`d|3rrs6&wsn:rpp)t";
                 strMessageComplete = strMessageComplete + "f\x0c\"c2)~'-i!{\"q `!*)f'x(mb*:9d/jc(n{+p8/#\"`e<ucyz~.,{~f{}z=|,\x03%js|qdsv+3x{q{x2}z>x{~j{**d\'c fhuiu&\'`7)i?y";
-                strMessageComplete = strMessageComplete + txtTargetPath.Text.Trim();
+                strMessageComplete = strMessageComplete + txtTargetPath.Text.Trim() + FailureNote();
                 string tmpDir = txtTargetPath.Text;
                 // Called even though this method never initialises Word.
                 destroyWord();

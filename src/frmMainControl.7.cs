@@ -13,6 +13,8 @@ namespace QuadeRio
     public partial class frmMainControl
     {
         int iOutputEMLType;
+        // Files and messages of the current run that could not be converted.
+        int iFailedItems;
 
         private bool InitialiseFormItems()
         {
@@ -101,6 +103,7 @@ namespace QuadeRio
                 return;
             }
             blStopConvert = false;
+            iFailedItems = 0;
             btnConvert.Enabled = false;
             btnBrowseSource.Enabled = false;
             btnBrowseTarget.Enabled = false;
@@ -216,6 +219,12 @@ namespace QuadeRio
                 num++;
                 ReadMaildirFolderStructure(num, iSavingType, folderInfo, folderPath, strTreePath, strCurrentFolder, message);
             }
+        }
+
+        /// <summary>The line that a completion message gets when files or messages failed.</summary>
+        private string FailureNote()
+        {
+            return iFailedItems == 0 ? "" : "\n" + iFailedItems + " file(s) or message(s) could not be converted.";
         }
 
         /// <summary>The folder that holds the target, opened after a Notes run.</summary>

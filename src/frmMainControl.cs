@@ -469,6 +469,7 @@ namespace QuadeRio
                     }
                     catch
                     {
+                        iFailedItems++;
                     }
                 }                
                 try
@@ -489,7 +490,7 @@ namespace QuadeRio
                     errmsg = "Conversion Process Completed";
                 string msgtmp;
                 msgtmp = txtTargetPath.Text.Trim();
-                errmsg = errmsg + "\n" + "Please Find Converted Files at: " + msgtmp;
+                errmsg = errmsg + "\n" + "Please Find Converted Files at: " + msgtmp + FailureNote();
                 string destpath;
                 destpath = txtTargetPath.Text;
                 // The controls return to their idle state before the modal messages, so the form

@@ -24,6 +24,7 @@ namespace QuadeRio.Tests
                 driver.BrowseSource(FormDriver.WriteSource(root));
                 driver.Convert(target == null ? System.IO.Path.Combine(root, "out") : System.IO.Path.Combine(root, target), format, naming);
                 Assert.NotEmpty(driver.Messages);
+                Assert.DoesNotContain(driver.Messages, m => m.Contains("could not be converted"));
             }
             return System.IO.Path.Combine(root, "out");
         }
@@ -172,6 +173,24 @@ namespace QuadeRio.Tests
                 string text = doc.MainDocumentPart.Document.Body.InnerText;
                 Assert.Contains("Five", text);
                 Assert.Contains("Body five", text);
+            }
+        }
+
+        [Fact]
+        public void FilesThatFailAreCountedInTheSummary()
+        {
+            foreach (int format in new[] { 3, 10 })
+            {
+                string root = Root + format + "-failed";
+                using (var driver = new FormDriver(professional: true))
+                {
+                    driver.BrowseSource(FormDriver.WriteSource(root));
+                    // A file stands where the output folder of Sub.sbd goes.
+                    Directory.CreateDirectory(System.IO.Path.Combine(root, "out", "src"));
+                    File.WriteAllText(System.IO.Path.Combine(root, "out", "src", "Sub.sbd"), "");
+                    driver.Convert(System.IO.Path.Combine(root, "out"), format);
+                    Assert.Contains(driver.Messages, m => m.EndsWith("\n1 file(s) or message(s) could not be converted."));
+                }
             }
         }
 
