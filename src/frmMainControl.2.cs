@@ -43,7 +43,7 @@ namespace QuadeRio
 
                         try
                         {
-                            FileStream fsSource = new FileStream(srcMboxFiles[iLoop].ToString(), FileMode.Open, FileAccess.Read);
+                            using FileStream fsSource = new FileStream(srcMboxFiles[iLoop].ToString(), FileMode.Open, FileAccess.Read);
                             Aspose.Email.Formats.Mbox.MboxrdStorageReader mboxStorageReader = new Aspose.Email.Formats.Mbox.MboxrdStorageReader(fsSource, false);
                             MailMessage msg = mboxStorageReader.ReadNextMessage();
                             if (msg == null)
@@ -180,7 +180,7 @@ namespace QuadeRio
                         {
                             // The file is opened again because the probe already read its first
                             // message.
-                            FileStream fsSource = new FileStream(srcMboxFiles[iLoop].ToString(), FileMode.Open, FileAccess.Read);
+                            using FileStream fsSource = new FileStream(srcMboxFiles[iLoop].ToString(), FileMode.Open, FileAccess.Read);
                             Aspose.Email.Formats.Mbox.MboxrdStorageReader mboxStorageReader = new Aspose.Email.Formats.Mbox.MboxrdStorageReader(fsSource, false);
                             ReadFolderStructure(0, mboxStorageReader, objDestinationFolder, "", srcMboxFiles[iLoop].ToString(), "");
 

@@ -589,8 +589,8 @@ namespace QuadeRio
 
                                 string strPDFFilePath = folderPath + @"\" + @"TEMP\combined.pdf";
 
-                                PdfReader pdfReader = new PdfReader(strConvert_PDF_FilePath);
-                                FileStream fileStream = new FileStream(strPDFFilePath, FileMode.Create);
+                                using PdfReader pdfReader = new PdfReader(strConvert_PDF_FilePath);
+                                using FileStream fileStream = new FileStream(strPDFFilePath, FileMode.Create);
                                 PdfStamper pdfStamper = new PdfStamper(pdfReader, fileStream);
 
                                 PdfWriter writer = pdfStamper.Writer;

@@ -41,7 +41,7 @@ namespace QuadeRio
                         // keeps its default of true and the file goes down the mbox path.
                         try
                         {
-                            FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
+                            using FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
                             MboxrdStorageReader reader = new MboxrdStorageReader(m_sMboxFileStream, false);
                             MailMessage mMessage = reader.ReadNextMessage();
                             if (mMessage != null)
@@ -205,7 +205,7 @@ namespace QuadeRio
                             // The file is opened again from the start because the type probe
                             // already read its first message and disposed its reader, so the
                             // converter would otherwise begin after that message.
-                            FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
+                            using FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
                             MboxrdStorageReader reader = new MboxrdStorageReader(m_sMboxFileStream, false);
 
                             ReadFolderStructure(2, reader, null, strMainFolder, srcMboxFiles[i].ToString(), "");
@@ -273,7 +273,7 @@ namespace QuadeRio
                         #region Checking the Mailbox type
                         try
                         {
-                            FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
+                            using FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
                             MboxrdStorageReader reader = new MboxrdStorageReader(m_sMboxFileStream, false);
                             MailMessage mMessage = reader.ReadNextMessage();
                             if (mMessage != null)
@@ -402,7 +402,7 @@ namespace QuadeRio
                         {
                             // The file is reopened so that the converter starts at the first
                             // message, which the probe already consumed.
-                            FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
+                            using FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
                             MboxrdStorageReader reader = new MboxrdStorageReader(m_sMboxFileStream, false);
                             ReadFolderStructure(1, reader, null, strMainFolder, srcMboxFiles[i].ToString(), "");
 
@@ -465,7 +465,7 @@ namespace QuadeRio
                         #region Checking the Mailbox type
                         try
                         {
-                            FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
+                            using FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
                             MboxrdStorageReader reader = new MboxrdStorageReader(m_sMboxFileStream, false);
                             MailMessage mMessage = reader.ReadNextMessage();
                             if (mMessage != null)
@@ -598,7 +598,7 @@ namespace QuadeRio
                         {
                             // A new reader is needed because the probe's reader consumed the first
                             // message and was disposed.
-                            FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
+                            using FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
                             MboxrdStorageReader reader = new MboxrdStorageReader(m_sMboxFileStream, false);
                           
                             ReadFolderStructure(5, reader, null, strMainFolder, srcMboxFiles[i].ToString(), "");
@@ -658,7 +658,7 @@ namespace QuadeRio
                         #region Checking the Mailbox type
                         try
                         {
-                            FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
+                            using FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
                             MboxrdStorageReader reader = new MboxrdStorageReader(m_sMboxFileStream, false);
                             MailMessage mMessage = reader.ReadNextMessage();
                             if (mMessage != null)
@@ -791,7 +791,7 @@ namespace QuadeRio
                         {
                             // The reopened stream gives the converter the whole mailbox, starting
                             // from the message the probe already read.
-                            FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
+                            using FileStream m_sMboxFileStream = new FileStream(srcMboxFiles[i].ToString(), FileMode.Open, FileAccess.Read);
                             MboxrdStorageReader reader = new MboxrdStorageReader(m_sMboxFileStream, false);
 
                             ReadFolderStructure(6, reader, null, strMainFolder, srcMboxFiles[i].ToString(), "");

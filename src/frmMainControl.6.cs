@@ -68,7 +68,7 @@ namespace QuadeRio
                         // catch skips that entry.
                         try
                         {
-                            System.IO.FileStream fs = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                            using System.IO.FileStream fs = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
                             Aspose.Email.Formats.Mbox.MboxrdStorageReader mbox = new Aspose.Email.Formats.Mbox.MboxrdStorageReader(fs, false);
                             MailMessage mm = mbox.ReadNextMessage();
                             if (mm == null)
@@ -246,12 +246,11 @@ namespace QuadeRio
                             continue;
                         }
 
-                        System.IO.FileStream fsMbox;
-                        fsMbox = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                        using System.IO.FileStream fsMbox = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
                         Aspose.Email.Formats.Mbox.MboxrdStorageReader mboxrd;
                         mboxrd = new Aspose.Email.Formats.Mbox.MboxrdStorageReader(fsMbox, false);
                         ReadFolderStructure(7, mboxrd, null, strDestPath, (srcMboxFiles[i]).ToString(), "");
-                        // The reader is disposed only when ReadFolderStructure returns normally.
+                        // The reader is disposed when ReadFolderStructure returns; the stream is closed on any exit.
                         mboxrd.Dispose();
                     }
 #pragma warning disable 0168
@@ -363,7 +362,7 @@ namespace QuadeRio
                         bool bFileExists = true;
                         try
                         {
-                            System.IO.FileStream fs = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                            using System.IO.FileStream fs = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
                             Aspose.Email.Formats.Mbox.MboxrdStorageReader mbox = new Aspose.Email.Formats.Mbox.MboxrdStorageReader(fs, false);
                             MailMessage mm = mbox.ReadNextMessage();
                             if (mm == null)
@@ -512,8 +511,7 @@ namespace QuadeRio
                             continue;
                         }
 
-                        System.IO.FileStream fsMbox;
-                        fsMbox = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                        using System.IO.FileStream fsMbox = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
                         Aspose.Email.Formats.Mbox.MboxrdStorageReader mboxrd;
                         mboxrd = new Aspose.Email.Formats.Mbox.MboxrdStorageReader(fsMbox, false);
                         ReadFolderStructure(8, mboxrd, null, strDestPath, (srcMboxFiles[i]).ToString(), "");
@@ -587,7 +585,7 @@ namespace QuadeRio
                         bool bFileExists = true;
                         try
                         {
-                            System.IO.FileStream fs = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                            using System.IO.FileStream fs = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
                             Aspose.Email.Formats.Mbox.MboxrdStorageReader mbox = new Aspose.Email.Formats.Mbox.MboxrdStorageReader(fs, false);
                             MailMessage mm = mbox.ReadNextMessage();
                             if (mm == null)
@@ -642,8 +640,7 @@ namespace QuadeRio
                             continue;
                         }
 
-                        System.IO.FileStream fsMbox;
-                        fsMbox = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                        using System.IO.FileStream fsMbox = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
                         Aspose.Email.Formats.Mbox.MboxrdStorageReader mboxrd;
                         mboxrd = new Aspose.Email.Formats.Mbox.MboxrdStorageReader(fsMbox, false);
                         ReadFolderStructure(4, mboxrd, null, strDestPath, (srcMboxFiles[i]).ToString(), "");
@@ -708,7 +705,7 @@ namespace QuadeRio
                         bool bFileExists = true;
                         try
                         {
-                            System.IO.FileStream fs = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                            using System.IO.FileStream fs = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
                             Aspose.Email.Formats.Mbox.MboxrdStorageReader mbox = new Aspose.Email.Formats.Mbox.MboxrdStorageReader(fs, false);
                             MailMessage mm = mbox.ReadNextMessage();
                             if (mm == null)
@@ -857,8 +854,7 @@ namespace QuadeRio
                             continue;
                         }
 
-                        System.IO.FileStream fsMbox;
-                        fsMbox = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                        using System.IO.FileStream fsMbox = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
                         Aspose.Email.Formats.Mbox.MboxrdStorageReader mboxrd;
                         mboxrd = new Aspose.Email.Formats.Mbox.MboxrdStorageReader(fsMbox, false);
                         ReadFolderStructure(3, mboxrd, null, strDestPath, (srcMboxFiles[i]).ToString(), "");

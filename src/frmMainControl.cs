@@ -299,7 +299,7 @@ namespace QuadeRio
                 string srcMBoxFileName = string.Empty;                
                 int iCShar;
                 bool blAppend;
-                System.IO.FileStream fmbox;
+                System.IO.FileStream fmbox = null;
                 MboxrdStorageReader read_mbox;
 
                 try
@@ -355,6 +355,7 @@ namespace QuadeRio
                         }
                         catch
                         {
+                            fmbox?.Dispose();
                         }
                         // The stop flag is checked before any output is created for this file, so
                         // a stopped run never leaves a half-started database for it.
@@ -459,6 +460,7 @@ namespace QuadeRio
                         }
                         catch
                         {
+                            fmbox?.Dispose();
                             string errmsg2;
                             errmsg2 = "Convertor is unable to create Notes database. Please ensure that the Lotus Notes Program is installed on your system";
                             DialogResult drResult2 = TopMostMessageBox.Show(errmsg2, strMessageBoxCaption, MessageBoxButtons.OK);
