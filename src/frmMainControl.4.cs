@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;
+using System.Net;
 using System.Text;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
@@ -271,32 +272,32 @@ namespace QuadeRio
                                     try
                                     {
                                         if (mail.From.ToString().Length > 0)
-                                            strBody = strBody + "<tr><td height='20'><b>From</b></td><td height='20'>" + mail.From.ToString() + "</td></tr>";
+                                            strBody = strBody + "<tr><td height='20'><b>From</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.From.ToString()) + "</td></tr>";
                                     }
                                     catch { }
                                     try
                                     {
                                         if (mail.To.ToString().Length > 0)
-                                            strBody = strBody + "<tr><td height='20'><b>To</b></td><td height='20'>" + mail.To.ToString() + "</td></tr>";
+                                            strBody = strBody + "<tr><td height='20'><b>To</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.To.ToString()) + "</td></tr>";
                                     }
                                     catch { }
                                     try
                                     {
                                         if (mail.CC.Count > 0)
-                                            strBody = strBody + "<tr><td height='20'><b>Cc</b></td><td height='20'>" + mail.CC.ToString() + "</td></tr>";
+                                            strBody = strBody + "<tr><td height='20'><b>Cc</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.CC.ToString()) + "</td></tr>";
                                     }
                                     catch { }
                                     try
                                     {
                                         if (mail.Bcc.Count > 0)
-                                            strBody = strBody + "<tr><td height='20'><b>Bcc</b></td><td height='20'>" + mail.Bcc.ToString() + "</td></tr>";
+                                            strBody = strBody + "<tr><td height='20'><b>Bcc</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.Bcc.ToString()) + "</td></tr>";
                                     }
                                     catch { }
 
                                     try
                                     {
                                         if (mail.Subject.ToString().Length > 0)
-                                            strBody = strBody + "<tr><td height='20'><b>Subject</b></td><td height='20'>" + mail.Subject.ToString() + "</td></tr>";
+                                            strBody = strBody + "<tr><td height='20'><b>Subject</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.Subject.ToString()) + "</td></tr>";
                                     }
                                     catch { }
 
@@ -459,25 +460,25 @@ namespace QuadeRio
                                 try
                                 {
                                     if (mail.From.ToString().Length > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>From</b></td><td height='20'>" + mail.From.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>From</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.From.ToString()) + "</td></tr>";
                                 }
                                 catch { }
                                 try
                                 {
                                     if (mail.To.ToString().Length > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>To</b></td><td height='20'>" + mail.To.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>To</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.To.ToString()) + "</td></tr>";
                                 }
                                 catch { }
                                 try
                                 {
                                     if (mail.CC.Count > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>Cc</b></td><td height='20'>" + mail.CC.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>Cc</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.CC.ToString()) + "</td></tr>";
                                 }
                                 catch { }
                                 try
                                 {
                                     if (mail.Bcc.Count > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>Bcc</b></td><td height='20'>" + mail.Bcc.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>Bcc</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.Bcc.ToString()) + "</td></tr>";
                                 }
                                 catch { }
 
@@ -485,7 +486,7 @@ namespace QuadeRio
                                 {
                                     if (mail.Subject.ToString().Length > 0)
                                     {
-                                        strBody = strBody + "<tr><td height='20'><b>Subject</b></td><td height='20'>" + mail.Subject.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>Subject</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.Subject.ToString()) + "</td></tr>";
                                         strSubject = mail.Subject.ToString();
 
                                         string strTrim_File_Name = strSubject.Trim();
@@ -742,6 +743,9 @@ namespace QuadeRio
                                     }
 
                                     strAttachFileName = Path.GetFileName(strAttachFileName);
+                                    // An attachment with no name gets one, as a folder path cannot be saved to.
+                                    if (strAttachFileName.Length == 0)
+                                        strAttachFileName = num.ToString() + "_attachment";
 
                                     var attachmentPath = workPath + "\\" + strAttachFileName;
 
@@ -786,25 +790,25 @@ namespace QuadeRio
                                 try
                                 {
                                     if (mail.From.ToString().Length > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>From</b></td><td height='20'>" + mail.From.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>From</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.From.ToString()) + "</td></tr>";
                                 }
                                 catch { }
                                 try
                                 {
                                     if (mail.To.ToString().Length > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>To</b></td><td height='20'>" + mail.To.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>To</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.To.ToString()) + "</td></tr>";
                                 }
                                 catch { }
                                 try
                                 {
                                     if (mail.CC.Count > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>Cc</b></td><td height='20'>" + mail.CC.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>Cc</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.CC.ToString()) + "</td></tr>";
                                 }
                                 catch { }
                                 try
                                 {
                                     if (mail.Bcc.Count > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>Bcc</b></td><td height='20'>" + mail.Bcc.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>Bcc</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.Bcc.ToString()) + "</td></tr>";
                                 }
                                 catch { }
 
@@ -812,7 +816,7 @@ namespace QuadeRio
                                 {
                                     if (mail.Subject.ToString().Length > 0)
                                     {
-                                        strBody = strBody + "<tr><td height='20'><b>Subject</b></td><td height='20'>" + mail.Subject.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>Subject</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.Subject.ToString()) + "</td></tr>";
                                         strSubject = mail.Subject.ToString();
 
                                         string strTrim_File_Name = strSubject.Trim();
@@ -880,7 +884,7 @@ namespace QuadeRio
 
                                 MailPrinter mailPrinter = new MailPrinter();
                                 mailPrinter.FormattingFlags = MessageFormattingFlags.None;
-                                mailPrinter.Print(mail, checkPDFFile, PrintFormat.XPS);
+                                mailPrinter.Print(mail, checkPDFFile, PrintFormat.Pdf);
 
                                 if (File.Exists(strConvert_EML_HTML))
                                     File.Delete(strConvert_EML_HTML);
@@ -969,6 +973,9 @@ namespace QuadeRio
                                     }
 
                                     strAttachFileName = Path.GetFileName(strAttachFileName);
+                                    // An attachment with no name gets one, as a folder path cannot be saved to.
+                                    if (strAttachFileName.Length == 0)
+                                        strAttachFileName = num.ToString() + "_attachment";
 
                                     var attachmentPath = workPath + "\\" + strAttachFileName;
 
@@ -1013,25 +1020,25 @@ namespace QuadeRio
                                 try
                                 {
                                     if (mail.From.ToString().Length > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>From</b></td><td height='20'>" + mail.From.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>From</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.From.ToString()) + "</td></tr>";
                                 }
                                 catch { }
                                 try
                                 {
                                     if (mail.To.ToString().Length > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>To</b></td><td height='20'>" + mail.To.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>To</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.To.ToString()) + "</td></tr>";
                                 }
                                 catch { }
                                 try
                                 {
                                     if (mail.CC.Count > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>Cc</b></td><td height='20'>" + mail.CC.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>Cc</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.CC.ToString()) + "</td></tr>";
                                 }
                                 catch { }
                                 try
                                 {
                                     if (mail.Bcc.Count > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>Bcc</b></td><td height='20'>" + mail.Bcc.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>Bcc</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.Bcc.ToString()) + "</td></tr>";
                                 }
                                 catch { }
 
@@ -1039,7 +1046,7 @@ namespace QuadeRio
                                 {
                                     if (mail.Subject.ToString().Length > 0)
                                     {
-                                        strBody = strBody + "<tr><td height='20'><b>Subject</b></td><td height='20'>" + mail.Subject.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>Subject</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.Subject.ToString()) + "</td></tr>";
                                         strSubject = mail.Subject.ToString();
 
                                         string strTrim_File_Name = strSubject.Trim();
@@ -1191,6 +1198,9 @@ namespace QuadeRio
                                         System.IO.Directory.CreateDirectory(workPath);
 
                                     strAttachFileName = Path.GetFileName(strAttachFileName);
+                                    // An attachment with no name gets one, as a folder path cannot be saved to.
+                                    if (strAttachFileName.Length == 0)
+                                        strAttachFileName = num.ToString() + "_attachment";
 
                                     var attachmentPath = workPath + "\\" + strAttachFileName;
                                     if (File.Exists(attachmentPath))
@@ -1234,25 +1244,25 @@ namespace QuadeRio
                                 try
                                 {
                                     if (mail.From.ToString().Length > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>From</b></td><td height='20'>" + mail.From.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>From</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.From.ToString()) + "</td></tr>";
                                 }
                                 catch { }
                                 try
                                 {
                                     if (mail.To.ToString().Length > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>To</b></td><td height='20'>" + mail.To.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>To</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.To.ToString()) + "</td></tr>";
                                 }
                                 catch { }
                                 try
                                 {
                                     if (mail.CC.Count > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>Cc</b></td><td height='20'>" + mail.CC.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>Cc</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.CC.ToString()) + "</td></tr>";
                                 }
                                 catch { }
                                 try
                                 {
                                     if (mail.Bcc.Count > 0)
-                                        strBody = strBody + "<tr><td height='20'><b>Bcc</b></td><td height='20'>" + mail.Bcc.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>Bcc</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.Bcc.ToString()) + "</td></tr>";
                                 }
                                 catch { }
 
@@ -1260,7 +1270,7 @@ namespace QuadeRio
                                 {
                                     if (mail.Subject.ToString().Length > 0)
                                     {
-                                        strBody = strBody + "<tr><td height='20'><b>Subject</b></td><td height='20'>" + mail.Subject.ToString() + "</td></tr>";
+                                        strBody = strBody + "<tr><td height='20'><b>Subject</b></td><td height='20'>" + WebUtility.HtmlEncode(mail.Subject.ToString()) + "</td></tr>";
                                         strSubject = mail.Subject.ToString();
 
                                         string strTrim_File_Name = strSubject.Trim();

@@ -6,7 +6,7 @@ using TheArtOfDev.HtmlRenderer.PdfSharp;
 
 namespace Aspose.Email.Printing
 {
-    public enum PrintFormat { XPS }
+    public enum PrintFormat { Pdf }
     public enum MessageFormattingFlags { None }
 
     public class MailPrinter
