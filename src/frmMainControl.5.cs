@@ -30,7 +30,7 @@ namespace QuadeRio
                 int iLength = strSourceDirectory.Length;
                 for (int i = 0; i < srcMboxFiles.Count; i++)
                 {
-                    // A failure on one file is swallowed here, so the walk moves on to the next
+                    // A failure on one file is counted here, so the walk moves on to the next
                     // entry instead of reaching the outer handler.
                     try
                     {

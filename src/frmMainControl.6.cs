@@ -65,7 +65,7 @@ namespace QuadeRio
                         // The probe reads only the first message. Only an entry that opens and
                         // yields no message sets bFileExists to false. An entry that cannot be
                         // opened keeps it true, so the full open below raises and the per-file
-                        // catch skips that entry.
+                        // catch skips and counts that entry.
                         try
                         {
                             using System.IO.FileStream fs = new System.IO.FileStream((srcMboxFiles[i]).ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
