@@ -55,7 +55,7 @@ namespace QuadeRio
                     string input = objMMessage.From.ToString();
                     string newValue1 = input.Trim();
                     // The sender gets the same character replacement as the subject.
-                    string newValue2 = input.Replace(':', '_');
+                    string newValue2 = newValue1.Replace(':', '_');
                     string newValue3 = newValue2.Replace('*', '_');
                     string newValue4 = newValue3.Replace('?', '_');
                     string newValue5 = newValue4.Replace('>', '_');
@@ -103,23 +103,23 @@ namespace QuadeRio
                 empty9 = empty10;
             }
             else if (this.indexdatefolder == 1)
-                empty9 = empty2 + "_" + empty3 + "::" + empty4 + "::" + empty5;
+                empty9 = empty2 + "_" + empty3 + "-" + empty4 + "-" + empty5;
             else if (this.indexdatefolder == 2)
-                empty9 = empty1 + "_" + empty2 + "_" + empty5 + "::" + empty4 + "::" + empty3;
+                empty9 = empty1 + "_" + empty2 + "_" + empty5 + "-" + empty4 + "-" + empty3;
             else if (this.indexdatefolder == 3)
-                empty9 = empty1 + "_" + empty2 + "_" + empty3 + "::" + empty4 + "::" + empty5;
+                empty9 = empty1 + "_" + empty2 + "_" + empty3 + "-" + empty4 + "-" + empty5;
             else if (this.indexdatefolder == 4)
-                empty9 = empty3 + "::" + empty4 + "::" + empty5 + "_" + empty1 + "_" + empty2;
+                empty9 = empty3 + "-" + empty4 + "-" + empty5 + "_" + empty1 + "_" + empty2;
             else if (this.indexdatefolder == 5)
-                empty9 = empty5 + "::" + empty4 + "::" + empty3 + "_" + empty6 + "_" + empty7 + "_" + empty8 + "_" + empty1 + "_" + empty2;
+                empty9 = empty5 + "-" + empty4 + "-" + empty3 + "_" + empty6 + "_" + empty7 + "_" + empty8 + "_" + empty1 + "_" + empty2;
             else if (this.indexdatefolder == 6)
-                empty9 = empty5 + "::" + empty4 + "::" + empty3 + "::" + empty6 + empty7;
+                empty9 = empty5 + "-" + empty4 + "-" + empty3 + "-" + empty6 + empty7;
             else if (this.indexdatefolder == 7)
-                empty9 = empty1 + "_" + empty5 + "::" + empty4 + "::" + empty3 + "::" + empty6 + empty7;
+                empty9 = empty1 + "_" + empty5 + "-" + empty4 + "-" + empty3 + "-" + empty6 + empty7;
             else if (this.indexdatefolder == 8)
-                empty9 = empty4 + "::" + empty3 + "::" + empty5 + "_" + empty2 + "_" + empty1;
+                empty9 = empty4 + "-" + empty3 + "-" + empty5 + "_" + empty2 + "_" + empty1;
             else if (this.indexdatefolder == 9)
-                empty9 = empty5 + "::" + empty4 + "::" + empty3 + "_" + empty1 + "_" + empty2;
+                empty9 = empty5 + "-" + empty4 + "-" + empty3 + "_" + empty1 + "_" + empty2;
             else if (this.indexdatefolder == 10)
                 empty9 = iCount.ToString();
             // Any option value outside 0 to 10 returns an empty string.

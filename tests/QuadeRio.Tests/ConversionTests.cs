@@ -198,7 +198,7 @@ namespace QuadeRio.Tests
         public void NamingOptionsBuildNamesFromNumberOrMessageFields()
         {
             Assert.Equal(new[] { "src/0.eml", "src/Inbox/1.eml", "src/Inbox/2.eml", "src/Sub.sbd/Work/1.eml", "src/Sub.sbd/Work/2.eml" }, Files(Run(3, 10), "*.eml"));
-            Assert.Contains("src/Inbox/One_5::3::2024.eml", Files(Run(3, 1), "*.eml"));
+            Assert.Contains("src/Inbox/One_5-3-2024.eml", Files(Run(3, 1), "*.eml"));
         }
     }
 }
