@@ -12,15 +12,15 @@ namespace QuadeRio
 	/// </summary>
 	public partial class frmMainControl : System.Windows.Forms.Form
 	{
-        #region This structure stores the folder structure using recursive function for the MBOX file
+        #region Convert to EML
 
         /// <summary>
         /// This walks every entry of srcMboxFiles, rebuilds its relative folder path under the
         /// destination, and passes each mailbox on with the value 2. It then shows the summary,
         /// shows the reminder when blDemo is set, and opens the destination. The other
-        /// ReadFolderStructure methods repeat these steps and differ in the value passed.
+        /// ConvertTo methods repeat these steps and differ in the value passed.
         /// </summary>
-        void ReadFolderStructureNotes()
+        void ConvertToEml()
         {
             try
             {
@@ -253,13 +253,13 @@ namespace QuadeRio
         }
         #endregion
 
-        #region This structure stores the folder structure using recursive function for the MBOX file
+        #region Convert to MSG
 
         /// <summary>
-        /// This follows ReadFolderStructureNotes step for step and passes the value 1. It uses a
+        /// This follows ConvertToEml step for step and passes the value 1. It uses a
         /// while loop with a manual increment in place of a for loop.
         /// </summary>
-        void ReadFolderStructureCloud()
+        void ConvertToMsg()
         {
             try
             {
@@ -338,7 +338,7 @@ namespace QuadeRio
 
                         #region echo file path
                         // The relative path depends on every entry starting with
-                        // strSourceDirectory plus a separator, as in ReadFolderStructureNotes. An
+                        // strSourceDirectory plus a separator, as in ConvertToEml. An
                         // entry that is too short throws and is skipped by the per-file catch.
                         string strSourceFile = srcMboxFiles[i].ToString().Substring(iLength + 1);
                         if (strSourceFile.Length > 4)
@@ -445,13 +445,13 @@ namespace QuadeRio
         }
         #endregion
 
-        #region This structure stores the folder structure using recursive function for the MBOX file
+        #region Convert to PDF
 
         /// <summary>
-        /// This matches ReadFolderStructureNotes except for the value 5 passed on. It uses the same
-        /// while loop and manual increment as ReadFolderStructureCloud.
+        /// This matches ConvertToEml except for the value 5 passed on. It uses the same
+        /// while loop and manual increment as ConvertToMsg.
         /// </summary>
-        void ReadFolderStructureHTML()
+        void ConvertToPdf()
         {
             try
             {
@@ -640,12 +640,12 @@ namespace QuadeRio
         }
         #endregion
 
-        #region This structure stores the folder structure using recursive function for the MBOX file
+        #region Convert to printed PDF
 
         /// <summary>
-        /// This matches ReadFolderStructureNotes, with a for loop and the value 6 passed on.
+        /// This matches ConvertToEml, with a for loop and the value 6 passed on.
         /// </summary>
-        void ReadFolderStructurePDF()
+        void ConvertToPrintedPdf()
         {
             try
             {

@@ -84,9 +84,9 @@ namespace QuadeRio
 
         private void btnConvert_Click(object sender, EventArgs e)
         {
-            ThreadStart[] routines = { btnImport_Click_1, _convertMbox, ReadFolderStructureCloud, ReadFolderStructureNotes,
-                ReadFolderStructureNotes, ConvertToSingleMbox, ConvertToPst, ReadFolderStructureHTML, ConvertToPst,
-                ReadFolderStructurePDF, ConvertToKpFormat, ConvertToMailFormat };
+            ThreadStart[] routines = { ConvertToNotes, ConvertToPst, ConvertToMsg, ConvertToEml,
+                ConvertToEml, ConvertToSingleMbox, ConvertToHtml, ConvertToPdf, ConvertToHtml,
+                ConvertToPrintedPdf, ConvertToDoc, ConvertToDocx };
             iOutputEMLType = RadMainCategories.SelectedIndex;
             string strTarget = txtTargetPath.Text.Trim();
             try
@@ -127,7 +127,7 @@ namespace QuadeRio
             Close();
         }
 
-        private void combinedMailControl_FormClosing(object sender, FormClosingEventArgs e)
+        private void frmMainControl_FormClosing(object sender, FormClosingEventArgs e)
         {
             blStopConvert = true;
             if (thMain != null && thMain.IsAlive)

@@ -16,7 +16,7 @@ namespace QuadeRio
     {
         #region Private methods
 
-        private void _convertMbox()
+        private void ConvertToPst()
         {
             //Create a new PST
             try

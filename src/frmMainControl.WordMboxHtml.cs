@@ -17,7 +17,7 @@ namespace QuadeRio
         /// ReadMaildirFolderStructure. Both branches pass the same code (7), so a change to it must
         /// be made in both.
         /// </summary>
-        private void ConvertToKpFormat()
+        private void ConvertToDoc()
         {
             try
             {
@@ -315,10 +315,10 @@ namespace QuadeRio
             }
         }
         /// <summary>
-        /// Same flow as ConvertToKpFormat, with code 8 passed to both readers. The tree rebuilding
+        /// Same flow as ConvertToDoc, with code 8 passed to both readers. The tree rebuilding
         /// and the probe rules are identical, so keep the two in step.
         /// </summary>
-        private void ConvertToMailFormat()
+        private void ConvertToDocx()
         {
             try
             {
@@ -690,10 +690,10 @@ namespace QuadeRio
             }
         }
         /// <summary>
-        /// Same tree rebuilding as ConvertToKpFormat, with code 3 passed to both readers and no
+        /// Same tree rebuilding as ConvertToDoc, with code 3 passed to both readers and no
         /// Word initialisation or CloseWord.
         /// </summary>
-        private void ConvertToPst()
+        private void ConvertToHtml()
         {
             try
             {

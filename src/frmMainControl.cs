@@ -18,7 +18,7 @@ namespace QuadeRio
 			// Required for Windows Form Designer support
 			InitializeComponent();
 			
-			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.combinedMailControl_FormClosing);			
+			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmMainControl_FormClosing);			
 		}
 
         NotesSession ls_NotesSession;
@@ -289,7 +289,7 @@ namespace QuadeRio
             return categoryString;
         }
 
-		void btnImport_Click_1()
+		void ConvertToNotes()
 		{			
 			try
 			{                
