@@ -115,7 +115,7 @@ namespace QuadeRio
                                 strMainFolder = txtTargetPath.Text + "\\" + strMainFolder;
                                 if (!Directory.Exists(strMainFolder))
                                 {
-                                    DirectoryInfo oDirectoryInfo = Directory.CreateDirectory(strMainFolder);
+                                    Directory.CreateDirectory(strMainFolder);
                                 }
                             }
                             catch { }
@@ -162,7 +162,7 @@ namespace QuadeRio
                                     if (!Directory.Exists(strMainFolder + "\\" + strSubFolder))
                                     {
                                         strMainFolder = strMainFolder + "\\" + strSubFolder;
-                                        DirectoryInfo oDirectoryInfo = Directory.CreateDirectory(strMainFolder);
+                                        Directory.CreateDirectory(strMainFolder);
                                     }
                                     else
                                     {
@@ -181,7 +181,7 @@ namespace QuadeRio
                                         if (!Directory.Exists(strMainFolder + "\\" + strSubFolder))
                                         {
                                             strMainFolder = strMainFolder + "\\" + strSubFolder;                                         
-                                            DirectoryInfo oDirectoryInfo = Directory.CreateDirectory(strMainFolder);
+                                            Directory.CreateDirectory(strMainFolder);
                                         }
                                         else
                                         {
@@ -226,11 +226,11 @@ namespace QuadeRio
                 strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim() + FailureNote();
                 string strPath = txtTargetPath.Text;
                 ActivateWindow();
-                DialogResult RetVal = TopMostMessageBox.Show(strNext, strMessageBoxCaption);
+                TopMostMessageBox.Show(strNext, strMessageBoxCaption);
                 if (blDemo)
                 {
                     strNext = "Please enter your credentials to go live with this software, thanks for choosing Single ePST to Notes.";
-                    DialogResult RetVal1 = TopMostMessageBox.Show(strNext, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strNext, strMessageBoxCaption);
                 }
                 // Explorer is started only if the destination exists. The path is quoted so that a
                 // folder name with spaces stays one argument.
@@ -248,7 +248,7 @@ namespace QuadeRio
             }
             catch (Exception ex)
             {
-                DialogResult RetVal = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
         #endregion
@@ -365,7 +365,7 @@ namespace QuadeRio
                                     if (!Directory.Exists(strMainFolder + "\\" + strSubFolder))
                                     {
                                         strMainFolder = strMainFolder + "\\" + strSubFolder;
-                                        DirectoryInfo oDirectoryInfo = Directory.CreateDirectory(strMainFolder);
+                                        Directory.CreateDirectory(strMainFolder);
                                     }
                                     else
                                     {
@@ -381,7 +381,7 @@ namespace QuadeRio
                                         if (!Directory.Exists(strMainFolder + "\\" + strSubFolder))
                                         {
                                             strMainFolder = strMainFolder + "\\" + strSubFolder;
-                                            DirectoryInfo oDirectoryInfo = Directory.CreateDirectory(strMainFolder);
+                                            Directory.CreateDirectory(strMainFolder);
                                         }
                                         else
                                         {
@@ -422,11 +422,11 @@ namespace QuadeRio
                 strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim() + FailureNote();
                 string strPath = txtTargetPath.Text;
                 ActivateWindow();
-                DialogResult RetVal = TopMostMessageBox.Show(strNext, strMessageBoxCaption);
+                TopMostMessageBox.Show(strNext, strMessageBoxCaption);
                 if (blDemo)
                 {
                     strNext = "Please enter your credentials to go live with this software, thanks for choosing Single ePST to Notes.";
-                    DialogResult RetVal1 = TopMostMessageBox.Show(strNext, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strNext, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strPath))
                 {
@@ -440,7 +440,7 @@ namespace QuadeRio
             }
             catch (Exception ex)
             {
-                DialogResult RetVal = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
         #endregion
@@ -558,7 +558,7 @@ namespace QuadeRio
                                     if (!Directory.Exists(strMainFolder + "\\" + strSubFolder))
                                     {
                                         strMainFolder = strMainFolder + "\\" + strSubFolder;
-                                        DirectoryInfo oDirectoryInfo = Directory.CreateDirectory(strMainFolder);
+                                        Directory.CreateDirectory(strMainFolder);
                                     }
                                     else
                                     {
@@ -574,7 +574,7 @@ namespace QuadeRio
                                         if (!Directory.Exists(strMainFolder + "\\" + strSubFolder))
                                         {
                                             strMainFolder = strMainFolder + "\\" + strSubFolder;
-                                            DirectoryInfo oDirectoryInfo = Directory.CreateDirectory(strMainFolder);
+                                            Directory.CreateDirectory(strMainFolder);
                                         }
                                         else
                                         {
@@ -617,11 +617,11 @@ namespace QuadeRio
                 strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim() + FailureNote();
                 string strPath = txtTargetPath.Text;
                 ActivateWindow();
-                DialogResult RetVal = TopMostMessageBox.Show(strNext, strMessageBoxCaption);
+                TopMostMessageBox.Show(strNext, strMessageBoxCaption);
                 if (blDemo)
                 {
                     strNext = "Please enter your credentials to go live with this software, thanks for choosing Single ePST to Notes.";
-                    DialogResult RetVal1 = TopMostMessageBox.Show(strNext, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strNext, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strPath))
                 {
@@ -635,7 +635,7 @@ namespace QuadeRio
             }
             catch (Exception ex)
             {
-                DialogResult RetVal = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
         #endregion
@@ -714,7 +714,7 @@ namespace QuadeRio
                                 strMainFolder = txtTargetPath.Text + "\\" + strMainFolder;
                                 if (!Directory.Exists(strMainFolder))
                                 {
-                                    DirectoryInfo oDirectoryInfo = Directory.CreateDirectory(strMainFolder);
+                                    Directory.CreateDirectory(strMainFolder);
                                 }
                             }
                             catch { }
@@ -753,7 +753,7 @@ namespace QuadeRio
                                     if (!Directory.Exists(strMainFolder + "\\" + strSubFolder))
                                     {
                                         strMainFolder = strMainFolder + "\\" + strSubFolder;
-                                        DirectoryInfo oDirectoryInfo = Directory.CreateDirectory(strMainFolder);
+                                        Directory.CreateDirectory(strMainFolder);
                                     }
                                     else
                                     {
@@ -769,7 +769,7 @@ namespace QuadeRio
                                         if (!Directory.Exists(strMainFolder + "\\" + strSubFolder))
                                         {
                                             strMainFolder = strMainFolder + "\\" + strSubFolder;
-                                            DirectoryInfo oDirectoryInfo = Directory.CreateDirectory(strMainFolder);
+                                            Directory.CreateDirectory(strMainFolder);
                                         }
                                         else
                                         {
@@ -807,7 +807,7 @@ namespace QuadeRio
                 strNext += "\rCloud file(s) are saved at: " + txtTargetPath.Text.Trim() + FailureNote();
                 string strPath = txtTargetPath.Text;
                 ActivateWindow();
-                DialogResult RetVal = TopMostMessageBox.Show(strNext, strMessageBoxCaption);
+                TopMostMessageBox.Show(strNext, strMessageBoxCaption);
                 if (blDemo)
                 {
                     strNext = "Please enter your credentials to go live with this software, thanks for choosing Single ePST to Notes.";
@@ -818,13 +818,13 @@ namespace QuadeRio
                 if (Directory.Exists(strPath)) Process.Start("EXPLORER.EXE ", "\"" + strPath + "\"");
                 try
                 {
-                    Process p = Process.Start(GetDefaultBrowser(txtTargetPath.Text.Trim()));
+                    Process.Start(GetDefaultBrowser(txtTargetPath.Text.Trim()));
                 }
                 catch { }
             }
             catch (Exception ex)
             {
-                DialogResult RetVal = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
         #endregion

@@ -80,7 +80,7 @@ namespace QuadeRio
                     if (iSavingType == 0)
                     {
 
-                        string strRetMesgID = folderInfo_Write.AddMessage(msg);
+                        folderInfo_Write.AddMessage(msg);
 
                     }
                     else
@@ -738,7 +738,7 @@ namespace QuadeRio
                                     if (!System.IO.Directory.Exists(workPath))
                                     {
 
-                                        DirectoryInfo di1 = Directory.CreateDirectory(workPath);
+                                        Directory.CreateDirectory(workPath);
 
                                     }
 
@@ -968,7 +968,7 @@ namespace QuadeRio
                                     if (!System.IO.Directory.Exists(workPath))
                                     {
 
-                                        DirectoryInfo di1 = Directory.CreateDirectory(workPath);
+                                        Directory.CreateDirectory(workPath);
 
                                     }
 

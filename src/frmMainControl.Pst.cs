@@ -229,21 +229,21 @@ namespace QuadeRio
                     strBuffer2 += "This trial version lets you recover emails from just the last 5 folders.\n\n";
                     strBuffer2 += "http://shop.example/sales/buy_now.html\n\n";
                     strBuffer2 += "If you feel that this purchase is not for you, please uninstall.\n\n";
-                    DialogResult dlgres2 = TopMostMessageBox.Show(strBuffer2, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strBuffer2, strMessageBoxCaption);
                 }
 
                 // With no backslash the path stays empty, Directory.Exists returns false, and
                 // Explorer is not started.
                 if (Directory.Exists(strFolderPath))
                 {
-                    Process proc = Process.Start("explorer.exe", strFolderPath);
+                    Process.Start("explorer.exe", strFolderPath);
                 }
 
                 // A failure to start Outlook is ignored, because the conversion has already
                 // finished.
                 try
                 {
-                    Process proc2 = Process.Start(getOutlookPath(txtTargetPath.Text.Trim()));
+                    Process.Start(getOutlookPath(txtTargetPath.Text.Trim()));
                 }
                 catch
                 { 
@@ -251,7 +251,7 @@ namespace QuadeRio
             }
             catch (Exception ex)
             {
-                DialogResult result = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
 
                 gotoDefaultStatus();
             }

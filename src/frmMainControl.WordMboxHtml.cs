@@ -45,7 +45,7 @@ namespace QuadeRio
                     if (iError == 4)
                     {
                         string strMessage = ".#2j,-<&w:|sp{&quE\x04G\x00p~{Uin`h";
-                        System.Windows.Forms.DialogResult ddrr = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
+                        TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
                         return;
                     }
                 }
@@ -142,7 +142,7 @@ namespace QuadeRio
                                 strDestPath = txtTargetPath.Text + '\\' + strDestPath;
                                 if (System.IO.Directory.Exists(strDestPath) == false)
                                 {
-                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strDestPath);
+                                    System.IO.Directory.CreateDirectory(strDestPath);
                                 }
                             }
 #pragma warning disable 0168
@@ -196,7 +196,7 @@ namespace QuadeRio
                                     if (System.IO.Directory.Exists(strDestPath + "\\" + strChildDir) == false)
                                     {
                                         strDestPath = strDestPath + "\\" + strChildDir;
-                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strDestPath);
+                                        System.IO.Directory.CreateDirectory(strDestPath);
 
                                     }
                                     else
@@ -218,7 +218,7 @@ namespace QuadeRio
                                         if (System.IO.Directory.Exists(strDestPath + "\\" + strFNameOnly) == false)
                                         {
                                             strDestPath = strDestPath + "\\" + strFNameOnly;
-                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strDestPath);
+                                            System.IO.Directory.CreateDirectory(strDestPath);
                                             break;
                                         }
                                         else
@@ -287,11 +287,11 @@ namespace QuadeRio
                 // Word objects are released before the modal completion box, so they are not held
                 // while it waits for the user.
                 destroyWord();
-                System.Windows.Forms.DialogResult ddrx = TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
+                TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
                 if (blDemo == true)
                 {
                     strMessageComplete = ".i_pb{unz)~o*4(w.u~$z0@\x03\x06\x00\x07\"!$$)nw*sq<7w~,9};, 3?&:8;:b{&xn8<=";
-                    System.Windows.Forms.DialogResult vvx = TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
                 }
                 // The destination folder is opened only when it exists, which a run that created
                 // nothing may not satisfy.
@@ -301,7 +301,7 @@ namespace QuadeRio
                 // message box.
                 try
                 {
-                    Process p = Process.Start(GetStatusLogFilePath(txtTargetPath.Text.Trim()));
+                    Process.Start(GetStatusLogFilePath(txtTargetPath.Text.Trim()));
                 }
                 catch
                 {
@@ -343,7 +343,7 @@ namespace QuadeRio
                     if (iError == 4)
                     {
                         string strMessage = ".#2j,-<&w:|sp{&quE\x04G\x00p~{Uin`h";
-                        System.Windows.Forms.DialogResult ddrr = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
+                        TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
                         return;
                     }
                 }
@@ -426,7 +426,7 @@ namespace QuadeRio
                                 strDestPath = txtTargetPath.Text + '\\' + strDestPath;
                                 if (System.IO.Directory.Exists(strDestPath) == false)
                                 {
-                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strDestPath);
+                                    System.IO.Directory.CreateDirectory(strDestPath);
                                 }
                             }
 #pragma warning disable 0168
@@ -467,7 +467,7 @@ namespace QuadeRio
                                     if (System.IO.Directory.Exists(strDestPath + "\\" + strChildDir) == false)
                                     {
                                         strDestPath = strDestPath + "\\" + strChildDir;
-                                        System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strDestPath);
+                                        System.IO.Directory.CreateDirectory(strDestPath);
                                     }
                                     else
                                     {
@@ -485,7 +485,7 @@ namespace QuadeRio
                                         if (System.IO.Directory.Exists(strDestPath + "\\" + strFNameOnly) == false)
                                         {
                                             strDestPath = strDestPath + "\\" + strFNameOnly;
-                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strDestPath);
+                                            System.IO.Directory.CreateDirectory(strDestPath);
                                             break;
                                         }
                                         else
@@ -545,11 +545,11 @@ namespace QuadeRio
                 string tmpDir = txtTargetPath.Text;
                 // Released before the modal completion box.
                 destroyWord();
-                System.Windows.Forms.DialogResult ddrx = TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
+                TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
                 if (blDemo == true)
                 {
                     strMessageComplete = ".i_pb{unz)~o*4(w.u~$z0@\x03\x06\x00\x07\"!$$)nw*sq<7w~,9};, 3?&:8;:b{&xn8<=";
-                    System.Windows.Forms.DialogResult vvx = TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
                 }
                 if (System.IO.Directory.Exists(tmpDir))
                 {
@@ -557,7 +557,7 @@ namespace QuadeRio
                 }
                 try
                 {
-                    Process p = Process.Start(GetStatusLogFilePath(txtTargetPath.Text.Trim()));
+                    Process.Start(GetStatusLogFilePath(txtTargetPath.Text.Trim()));
                 }
                 catch
                 {
@@ -666,11 +666,11 @@ namespace QuadeRio
                 strMessageComplete = strMessageComplete + txtTargetPath.Text.Trim() + FailureNote();
                 string tmpDir = txtTargetPath.Text;
                 destroyWord();
-                System.Windows.Forms.DialogResult ddrx = TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
+                TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
                 if (blDemo == true)
                 {
                     strMessageComplete = ".i_pb{unz)~o*4(w.u~$z0@\x03\x06\x00\x07\"!$$)nw*sq<7w~,9};, 3?&:8;:b{&xn8<=";
-                    System.Windows.Forms.DialogResult vvx = TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
                 }
                 if (System.IO.Directory.Exists(tmpDir))
                 {
@@ -678,7 +678,7 @@ namespace QuadeRio
                 }
                 try
                 {
-                    Process p = Process.Start(GetStatusLogFilePath(txtTargetPath.Text.Trim()));
+                    Process.Start(GetStatusLogFilePath(txtTargetPath.Text.Trim()));
                 }
                 catch
                 {
@@ -770,7 +770,7 @@ namespace QuadeRio
                                 strDestPath = txtTargetPath.Text + '\\' + strDestPath;
                                 if (System.IO.Directory.Exists(strDestPath) == false)
                                 {
-                                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strDestPath);
+                                    System.IO.Directory.CreateDirectory(strDestPath);
                                 }
                             }
 #pragma warning disable 0168
@@ -828,7 +828,7 @@ namespace QuadeRio
                                         if (System.IO.Directory.Exists(strDestPath + "\\" + strFNameOnly) == false)
                                         {
                                             strDestPath = strDestPath + "\\" + strFNameOnly;
-                                            System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(strDestPath);
+                                            System.IO.Directory.CreateDirectory(strDestPath);
                                             break;
                                         }
                                         else
@@ -877,18 +877,18 @@ namespace QuadeRio
                 string tmpDir = txtTargetPath.Text;
                 // Called even though this method never initialises Word.
                 destroyWord();
-                System.Windows.Forms.DialogResult ddrx = TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
+                TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
                 if (blDemo == true)
                 {
                     strMessageComplete = ".i_pb{unz)~o*4(w.u~$z0@\x03\x06\x00\x07\"!$$)nw*sq<7w~,9};, 3?&:8;:b{&xn8<=";
-                    System.Windows.Forms.DialogResult vvx = TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
+                    TopMostMessageBox.Show(strMessageComplete, strMessageBoxCaption);
                 }
                 if (System.IO.Directory.Exists(tmpDir))
                     System.Diagnostics.Process.Start("!u~p`uqU\x02%<.5", tmpDir);
                 // Log opening failures are ignored.
                 try
                 {
-                    Process p = Process.Start(GetStatusLogFilePath(txtTargetPath.Text.Trim()));
+                    Process.Start(GetStatusLogFilePath(txtTargetPath.Text.Trim()));
                 }
                 catch
                 {

@@ -463,7 +463,7 @@ namespace QuadeRio
                             fmbox?.Dispose();
                             string errmsg2;
                             errmsg2 = "Convertor is unable to create Notes database. Please ensure that the Lotus Notes Program is installed on your system";
-                            DialogResult drResult2 = TopMostMessageBox.Show(errmsg2, strMessageBoxCaption, MessageBoxButtons.OK);
+                            TopMostMessageBox.Show(errmsg2, strMessageBoxCaption, MessageBoxButtons.OK);
                             // The first failure stops the remaining files. The summary still says
                             // completed unless stop was requested.
                             break;
@@ -498,11 +498,11 @@ namespace QuadeRio
                 // The controls return to their idle state before the modal messages, so the form
                 // is usable once they close.
                 gotoDefaultStatus();
-                DialogResult drResult = TopMostMessageBox.Show(errmsg, strMessageBoxCaption);
+                TopMostMessageBox.Show(errmsg, strMessageBoxCaption);
                 if (blDemo == true)
                 {
                     errmsg = "Please purchase a full license copy of Thunderbird to Domino software from http://www.vendor-site.example/lotus_notes_Email_export.html ";                    
-                    DialogResult drResult3 = TopMostMessageBox.Show(errmsg, strMessageBoxCaption);
+                    TopMostMessageBox.Show(errmsg, strMessageBoxCaption);
                 }
                 // Explorer is opened only when the target folder exists, which is not the case
                 // when no database was written.
@@ -510,7 +510,7 @@ namespace QuadeRio
                     System.Diagnostics.Process.Start("explorer.exe", destpath);
                 try
                 {
-                    System.Diagnostics.Process proc = System.Diagnostics.Process.Start(ConfigParentPath(txtTargetPath.Text.Trim()));
+                    System.Diagnostics.Process.Start(ConfigParentPath(txtTargetPath.Text.Trim()));
                 }
                 catch
                 {
@@ -518,8 +518,7 @@ namespace QuadeRio
 			}
 			catch(Exception ex)
 			{
-				DialogResult drResult1;
-				drResult1=MessageBox.Show(ex.Message);			
+				MessageBox.Show(ex.Message);
 				gotoDefaultStatus();
 			}
 		}
