@@ -82,8 +82,8 @@ namespace QuadeRio
                             m_strExportStatisticsFileName = lblCurrentFile1;
                             // This strips only the final extension: "Inbox.sbd.mbox" becomes
                             // "Inbox.sbd", and a name without a dot is left as is.
-                            iFileName = strSrcFileName.ToString().LastIndexOf('.');
-                            if (iFileName != -1) strSrcFileName = strSrcFileName.ToString().Substring(0, iFileName);
+                            iFileName = strSrcFileName.LastIndexOf('.');
+                            if (iFileName != -1) strSrcFileName = strSrcFileName.Substring(0, iFileName);
                         }
 
                         #region Create main destination folder
@@ -94,10 +94,10 @@ namespace QuadeRio
                         // ".pst" removed. Given "C:\Export\Backup.pst" and a destination of
                         // "D:\Out", the result is "D:\Out\Backup". With no backslash, the
                         // destination itself is the root.
-                        iFileName = strSourceDirectory.ToString().LastIndexOf('\\');
+                        iFileName = strSourceDirectory.LastIndexOf('\\');
                         if (iFileName != -1)
                         {
-                            strRootFolder = strSourceDirectory.ToString().Substring(iFileName + 1);
+                            strRootFolder = strSourceDirectory.Substring(iFileName + 1);
                             // The length test keeps Substring in range. A name of exactly four
                             // characters is never stripped, so this step cannot leave the name
                             // empty.
@@ -142,7 +142,7 @@ namespace QuadeRio
                         // loop reads its own index from strSourceFile. If neither the source
                         // directory nor the file path holds a backslash, no subfolders are made
                         // and output goes straight under strMainFolder.
-                        iFileName = strSourceDirectory.ToString().LastIndexOf('\\');
+                        iFileName = strSourceDirectory.LastIndexOf('\\');
                         if (iFileName == -1) iFileName = srcMboxFiles[i].ToString().LastIndexOf('\\');
                         // This runs after the ".pst" strip and before the path is split, so
                         // folders created below carry the ".EML" form of the name.
@@ -305,18 +305,18 @@ namespace QuadeRio
                                 lblCurrentFile1 = "..." + lblCurrentFile1;
                             }
                             m_strExportStatisticsFileName = lblCurrentFile1;
-                            iFileName = strSrcFileName.ToString().LastIndexOf('.');
-                            if (iFileName != -1) strSrcFileName = strSrcFileName.ToString().Substring(0, iFileName);
+                            iFileName = strSrcFileName.LastIndexOf('.');
+                            if (iFileName != -1) strSrcFileName = strSrcFileName.Substring(0, iFileName);
                         }
 
                         #region Create main destination folder
                         // Root folder - Destination
                         string strMainFolder = string.Empty;
                         string strRootFolder = string.Empty;
-                        iFileName = strSourceDirectory.ToString().LastIndexOf('\\');
+                        iFileName = strSourceDirectory.LastIndexOf('\\');
                         if (iFileName != -1)
                         {
-                            strRootFolder = strSourceDirectory.ToString().Substring(iFileName + 1);
+                            strRootFolder = strSourceDirectory.Substring(iFileName + 1);
                             if (strRootFolder.Length > 4)
                             {
                                 string strExtn = strRootFolder.Substring(strRootFolder.Length - 4, 4);
@@ -347,7 +347,7 @@ namespace QuadeRio
                             if (strExtn == ".pst") strSourceFile = strSourceFile.Remove(strSourceFile.Length - 4);
                         }
                         #endregion
-                        iFileName = strSourceDirectory.ToString().LastIndexOf('\\');
+                        iFileName = strSourceDirectory.LastIndexOf('\\');
                         if (iFileName == -1) iFileName = srcMboxFiles[i].ToString().LastIndexOf('\\');
                         strSourceFile = strSourceFile.Replace(".EML^", ".EML");
                         if (iFileName != -1)
@@ -498,18 +498,18 @@ namespace QuadeRio
                                 lblCurrentFile1 = "..." + lblCurrentFile1;
                             }
                             m_strExportStatisticsFileName = lblCurrentFile1;
-                            iFileName = strSrcFileName.ToString().LastIndexOf('.');
-                            if (iFileName != -1) strSrcFileName = strSrcFileName.ToString().Substring(0, iFileName);
+                            iFileName = strSrcFileName.LastIndexOf('.');
+                            if (iFileName != -1) strSrcFileName = strSrcFileName.Substring(0, iFileName);
                         }
 
                         #region Create main destination folder
                         // Root folder - Destination
                         string strMainFolder = string.Empty;
                         string strRootFolder = string.Empty;
-                        iFileName = strSourceDirectory.ToString().LastIndexOf('\\');
+                        iFileName = strSourceDirectory.LastIndexOf('\\');
                         if (iFileName != -1)
                         {
-                            strRootFolder = strSourceDirectory.ToString().Substring(iFileName + 1);
+                            strRootFolder = strSourceDirectory.Substring(iFileName + 1);
                             if (strRootFolder.Length > 4)
                             {
                                 string strExtn = strRootFolder.Substring(strRootFolder.Length - 4, 4);
@@ -540,7 +540,7 @@ namespace QuadeRio
                             if (strExtn == ".pst") strSourceFile = strSourceFile.Remove(strSourceFile.Length - 4);
                         }
                         #endregion
-                        iFileName = strSourceDirectory.ToString().LastIndexOf('\\');
+                        iFileName = strSourceDirectory.LastIndexOf('\\');
                         if (iFileName == -1) iFileName = srcMboxFiles[i].ToString().LastIndexOf('\\');
                         strSourceFile = strSourceFile.Replace(".EML^", ".EML");
                         if (iFileName != -1)
@@ -691,18 +691,18 @@ namespace QuadeRio
                                 lblCurrentFile1 = "..." + lblCurrentFile1;
                             }
                             m_strExportStatisticsFileName = lblCurrentFile1;
-                            iFileName = strSrcFileName.ToString().LastIndexOf('.');
-                            if (iFileName != -1) strSrcFileName = strSrcFileName.ToString().Substring(0, iFileName);
+                            iFileName = strSrcFileName.LastIndexOf('.');
+                            if (iFileName != -1) strSrcFileName = strSrcFileName.Substring(0, iFileName);
                         }
 
                         #region Create main destination folder
                         // Root folder - Destination
                         string strMainFolder = string.Empty;
                         string strRootFolder = string.Empty;
-                        iFileName = strSourceDirectory.ToString().LastIndexOf('\\');
+                        iFileName = strSourceDirectory.LastIndexOf('\\');
                         if (iFileName != -1)
                         {
-                            strRootFolder = strSourceDirectory.ToString().Substring(iFileName + 1);
+                            strRootFolder = strSourceDirectory.Substring(iFileName + 1);
                             if (strRootFolder.Length > 4)
                             {
                                 string strExtn = strRootFolder.Substring(strRootFolder.Length - 4, 4);
@@ -735,7 +735,7 @@ namespace QuadeRio
                             if (strExtn == ".pst") strSourceFile = strSourceFile.Remove(strSourceFile.Length - 4);
                         }
                         #endregion
-                        iFileName = strSourceDirectory.ToString().LastIndexOf('\\');
+                        iFileName = strSourceDirectory.LastIndexOf('\\');
                         if (iFileName == -1) iFileName = srcMboxFiles[i].ToString().LastIndexOf('\\');
                         strSourceFile = strSourceFile.Replace(".EML^", ".EML");
                         if (iFileName != -1)

@@ -69,10 +69,10 @@ namespace QuadeRio
 
                         // The last segment of the source directory names the top folder under the
                         // inbox. A trailing ".msf" is dropped first.
-                        int iIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                        int iIndex = strSourceDirectory.LastIndexOf('\\');
                         if (iIndex != -1)
                         {
-                            strMailboxEntry = strSourceDirectory.ToString().Substring(iIndex + 1);
+                            strMailboxEntry = strSourceDirectory.Substring(iIndex + 1);
                             if (strMailboxEntry.Length > 4)
                             {
                                 string strExt = strMailboxEntry.Substring(strMailboxEntry.Length - 4, 4);
@@ -115,7 +115,7 @@ namespace QuadeRio
 
                         // iIndex only gates the folder walk below. When the source directory has
                         // no backslash, the file path is tried instead.
-                        iIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                        iIndex = strSourceDirectory.LastIndexOf('\\');
 
                         if (iIndex == -1)
                             iIndex = srcMboxFiles[iLoop].ToString().LastIndexOf('\\');

@@ -110,19 +110,19 @@ namespace QuadeRio
                             // before the entry is processed.
                             m_strExportStatisticsFileName = shortName;
 
-                            nPos = strSrcFileName.ToString().LastIndexOf('.');
+                            nPos = strSrcFileName.LastIndexOf('.');
                             if (nPos != -1)
-                                strSrcFileName = strSrcFileName.ToString().Substring(0, nPos);
+                                strSrcFileName = strSrcFileName.Substring(0, nPos);
                         }
 
                         String strDestPath;
                         String strSrcMboxFolderName;
                         strDestPath = string.Empty;
                         strSrcMboxFolderName = string.Empty;
-                        nPos = strSourceDirectory.ToString().LastIndexOf('\\');
+                        nPos = strSourceDirectory.LastIndexOf('\\');
                         if (nPos != -1)
                         {
-                            strSrcMboxFolderName = strSourceDirectory.ToString().Substring(nPos + 1);
+                            strSrcMboxFolderName = strSourceDirectory.Substring(nPos + 1);
                             if (strSrcMboxFolderName.Length > 4)
                             {
                                 String strSubExt;
@@ -174,7 +174,7 @@ namespace QuadeRio
                         // nPos only seeds the while loop below; each pass then reassigns it from
                         // the relative name. The tree is rebuilt only if the source directory or
                         // the entry path contains a separator.
-                        nPos = strSourceDirectory.ToString().LastIndexOf('\\');
+                        nPos = strSourceDirectory.LastIndexOf('\\');
                         if (nPos == -1)
                             nPos = (srcMboxFiles[i]).ToString().LastIndexOf('\\');
                         strSrcMboxChildDirectoryRelativeName = strSrcMboxChildDirectoryRelativeName.Replace("nk<;62\x03", "%+v\'u{5&:/a");
@@ -398,19 +398,19 @@ namespace QuadeRio
                             }
                             m_strExportStatisticsFileName = shortName;
 
-                            nPos = strSrcFileName.ToString().LastIndexOf('.');
+                            nPos = strSrcFileName.LastIndexOf('.');
                             if (nPos != -1)
-                                strSrcFileName = strSrcFileName.ToString().Substring(0, nPos);
+                                strSrcFileName = strSrcFileName.Substring(0, nPos);
                         }
 
                         String strDestPath;
                         String strSrcMboxFolderName;
                         strDestPath = string.Empty;
                         strSrcMboxFolderName = string.Empty;
-                        nPos = strSourceDirectory.ToString().LastIndexOf('\\');
+                        nPos = strSourceDirectory.LastIndexOf('\\');
                         if (nPos != -1)
                         {
-                            strSrcMboxFolderName = strSourceDirectory.ToString().Substring(nPos + 1);
+                            strSrcMboxFolderName = strSourceDirectory.Substring(nPos + 1);
                             if (strSrcMboxFolderName.Length > 4)
                             {
                                 String strSubExt;
@@ -451,7 +451,7 @@ namespace QuadeRio
                             if (strSubExt == "g\x12owx34\x05")
                                 strSrcMboxChildDirectoryRelativeName = strSrcMboxChildDirectoryRelativeName.Replace("g\x12owx34\x05", "");
                         }
-                        nPos = strSourceDirectory.ToString().LastIndexOf('\\');
+                        nPos = strSourceDirectory.LastIndexOf('\\');
                         if (nPos == -1)
                             nPos = (srcMboxFiles[i]).ToString().LastIndexOf('\\');
                         strSrcMboxChildDirectoryRelativeName = strSrcMboxChildDirectoryRelativeName.Replace("nk<;62\x03", "%+v\'u{5&:/a");
@@ -623,9 +623,9 @@ namespace QuadeRio
                             }
                             m_strExportStatisticsFileName = shortName;
 
-                            nPos = strSrcFileName.ToString().LastIndexOf('.');
+                            nPos = strSrcFileName.LastIndexOf('.');
                             if (nPos != -1)
-                                strSrcFileName = strSrcFileName.ToString().Substring(0, nPos);
+                                strSrcFileName = strSrcFileName.Substring(0, nPos);
                         }
 
                         String strDestPath;
@@ -742,19 +742,19 @@ namespace QuadeRio
                             }
                             m_strExportStatisticsFileName = shortName;
 
-                            nPos = strSrcFileName.ToString().LastIndexOf('.');
+                            nPos = strSrcFileName.LastIndexOf('.');
                             if (nPos != -1)
-                                strSrcFileName = strSrcFileName.ToString().Substring(0, nPos);
+                                strSrcFileName = strSrcFileName.Substring(0, nPos);
                         }
 
                         String strDestPath;
                         String strSrcMboxFolderName;
                         strDestPath = string.Empty;
                         strSrcMboxFolderName = string.Empty;
-                        nPos = strSourceDirectory.ToString().LastIndexOf('\\');
+                        nPos = strSourceDirectory.LastIndexOf('\\');
                         if (nPos != -1)
                         {
-                            strSrcMboxFolderName = strSourceDirectory.ToString().Substring(nPos + 1);
+                            strSrcMboxFolderName = strSourceDirectory.Substring(nPos + 1);
                             if (strSrcMboxFolderName.Length > 4)
                             {
                                 String strSubExt;
@@ -794,7 +794,7 @@ namespace QuadeRio
                             if (strSubExt == "g\x12owx34\x05")
                                 strSrcMboxChildDirectoryRelativeName = strSrcMboxChildDirectoryRelativeName.Replace("g\x12owx34\x05", "");
                         }
-                        nPos = strSourceDirectory.ToString().LastIndexOf('\\');
+                        nPos = strSourceDirectory.LastIndexOf('\\');
                         if (nPos == -1)
                             nPos = (srcMboxFiles[i]).ToString().LastIndexOf('\\');
                         strSrcMboxChildDirectoryRelativeName = strSrcMboxChildDirectoryRelativeName.Replace("nk<;62\x03", "%+v\'u{5&:/a");

@@ -87,7 +87,7 @@ namespace QuadeRio
             // The title is padded with spaces until its left edge reaches about the middle of the
             // form, minus half the text width. The Trim below stops repeated calls from adding
             // more padding.
-            float xx = (float)g.MeasureString(this.Text.Trim(), this.Font).Width / 2;
+            float xx = g.MeasureString(this.Text.Trim(), this.Font).Width / 2;
             double x1 = x - xx;
             double s = g.MeasureString(" ", this.Font).Width;
             string blank = " ";
@@ -135,7 +135,6 @@ namespace QuadeRio
             RadMainCategories.SelectedIndex = 0;
             mixindex = 0;
             RadSubSets.Enabled = false;
-            RadSubSets.Enabled = false;
             
             txtTargetPath.Text = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
             saveFileDialog1.InitialDirectory = txtTargetPath.Text;
@@ -145,7 +144,7 @@ namespace QuadeRio
             // results are not mixed in.
             dtcreate = DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss");
             string strTgtPath;
-            strTgtPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop); ;
+            strTgtPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
             strTgtPath = strTgtPath + "\\Thunderbird_to_Domino_" + dtcreate;
             txtTargetPath.Text = strTgtPath;
             cfgPath = "";            
@@ -371,7 +370,7 @@ namespace QuadeRio
                                 srcMBoxFileName = srcMBoxFileName.Remove(srcMBoxFileName.Length - 4);
                         }
                         int sixindex;
-                        sixindex = strSourceDirectory.ToString().LastIndexOf('\\');
+                        sixindex = strSourceDirectory.LastIndexOf('\\');
                         // sixindex only decides whether the block below runs. When neither path
                         // holds a backslash, fmboxValue stays empty and the output names are just
                         // the extension.
@@ -397,7 +396,6 @@ namespace QuadeRio
                                 }
                                 m_strExportStatisticsFileName = folCateg;
                             }
-                            srcMBoxFileName = srcMBoxFileName.Replace("\\", "\\");                        
                             // This joins the path segments back into fmboxValue. The last segment
                             // is added only when the file held messages, so an empty file takes
                             // the name of its parent folders.
