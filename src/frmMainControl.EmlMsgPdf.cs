@@ -34,10 +34,10 @@ namespace QuadeRio
                     // entry instead of reaching the outer handler.
                     try
                     {
-                        bool blEMLX = true;
+                        bool blMbox = true;
                         #region Checking the Mailbox type
                         // The probe reads one message with the mbox reader. A null result marks
-                        // the file as maildir (blEMLX false). If opening or reading throws, blEMLX
+                        // the file as maildir (blMbox false). If opening or reading throws, blMbox
                         // keeps its default of true and the file goes down the mbox path.
                         try
                         {
@@ -49,7 +49,7 @@ namespace QuadeRio
                             }
                             else 
                             {
-                                blEMLX = false;
+                                blMbox = false;
                             }
                             reader.Dispose();
                         }
@@ -176,7 +176,7 @@ namespace QuadeRio
                                     // Only an mbox gets a folder named after itself here. A
                                     // maildir is handed its parent folder, and
                                     // ReadMaildirFolderStructure works from that.
-                                    if (blEMLX)
+                                    if (blMbox)
                                     {
                                         if (!Directory.Exists(strMainFolder + "\\" + strSubFolder))
                                         {
@@ -196,7 +196,7 @@ namespace QuadeRio
                         }
                         // A maildir gets the file index and path with no reader. An mbox gets a
                         // fresh reader over the same file.
-                        if (!blEMLX)
+                        if (!blMbox)
                         {
                             ReadMaildirFolderStructure(i, 2, null, strMainFolder, srcMboxFiles[i].ToString(), "");
                         }
@@ -269,7 +269,7 @@ namespace QuadeRio
                 {
                     try
                     {
-                        bool blEMLX = true;
+                        bool blMbox = true;
                         #region Checking the Mailbox type
                         try
                         {
@@ -281,7 +281,7 @@ namespace QuadeRio
                             }
                             else
                             {
-                                blEMLX = false;
+                                blMbox = false;
                             }
                             reader.Dispose();
                         }
@@ -376,7 +376,7 @@ namespace QuadeRio
                                 else
                                 {
                                     string strSubFolder = strSourceFile;
-                                    if (blEMLX)
+                                    if (blMbox)
                                     {
                                         if (!Directory.Exists(strMainFolder + "\\" + strSubFolder))
                                         {
@@ -394,7 +394,7 @@ namespace QuadeRio
                             }
                             #endregion
                         }
-                        if (!blEMLX)
+                        if (!blMbox)
                         {
                             ReadMaildirFolderStructure(i, 1, null, strMainFolder, srcMboxFiles[i].ToString(), "");
                         }
@@ -461,7 +461,7 @@ namespace QuadeRio
                 {
                     try
                     {
-                        bool blEMLX = true;
+                        bool blMbox = true;
                         #region Checking the Mailbox type
                         try
                         {
@@ -473,7 +473,7 @@ namespace QuadeRio
                             }
                             else
                             {
-                                blEMLX = false;
+                                blMbox = false;
                             }
                             reader.Dispose();
                         }
@@ -569,7 +569,7 @@ namespace QuadeRio
                                 else
                                 {
                                     string strSubFolder = strSourceFile;
-                                    if (blEMLX)
+                                    if (blMbox)
                                     {
                                         if (!Directory.Exists(strMainFolder + "\\" + strSubFolder))
                                         {
@@ -588,9 +588,9 @@ namespace QuadeRio
                             #endregion
                         }
                         
-                        // The blEMLX result from the probe at the top of the iteration decides the
+                        // The blMbox result from the probe at the top of the iteration decides the
                         // route here. Nothing in between re-checks the file.
-                        if (!blEMLX)
+                        if (!blMbox)
                         {
                             ReadMaildirFolderStructure(i, 5, null, strMainFolder, srcMboxFiles[i].ToString(), "");
                         }
@@ -654,7 +654,7 @@ namespace QuadeRio
                 {
                     try
                     {
-                        bool blEMLX = true;
+                        bool blMbox = true;
                         #region Checking the Mailbox type
                         try
                         {
@@ -666,7 +666,7 @@ namespace QuadeRio
                             }
                             else
                             {
-                                blEMLX = false;
+                                blMbox = false;
                             }
                             reader.Dispose();
                         }
@@ -764,7 +764,7 @@ namespace QuadeRio
                                 else
                                 {
                                     string strSubFolder = strSourceFile;
-                                    if (blEMLX)
+                                    if (blMbox)
                                     {
                                         if (!Directory.Exists(strMainFolder + "\\" + strSubFolder))
                                         {
@@ -783,7 +783,7 @@ namespace QuadeRio
                             #endregion
                         }
 
-                        if (!blEMLX)
+                        if (!blMbox)
                         {
                             ReadMaildirFolderStructure(i, 6, null, strMainFolder, srcMboxFiles[i].ToString(), "");
                         }

@@ -39,7 +39,7 @@ namespace QuadeRio
                         // True sends the file to the mbox reader. It turns false only when the
                         // probe opens the file but reads no message, which routes the file to the
                         // maildir reader. If the probe throws, the flag stays true.
-                        bool blMaildir = true;
+                        bool blMbox = true;
 
                         try
                         {
@@ -47,7 +47,7 @@ namespace QuadeRio
                             Aspose.Email.Formats.Mbox.MboxrdStorageReader mboxStorageReader = new Aspose.Email.Formats.Mbox.MboxrdStorageReader(fsSource, false);
                             MailMessage msg = mboxStorageReader.ReadNextMessage();
                             if (msg == null)
-                                blMaildir = false;
+                                blMbox = false;
 
                             mboxStorageReader.Dispose();
                         }
@@ -163,7 +163,7 @@ namespace QuadeRio
                                 {
                                     // The last segment becomes a folder only for mbox files. For
                                     // maildir the walk stops at its parent.
-                                    if (blMaildir == false)
+                                    if (blMbox == false)
                                         break;
 
                                     objDestinationFolder = objDestinationFolder.AddSubFolder(strRelativePath);
@@ -174,7 +174,7 @@ namespace QuadeRio
                         }
 
                         //Get each message and import it to the proper folder.
-                        if (blMaildir == false)
+                        if (blMbox == false)
                             ReadMaildirFolderStructure(iLoop, 0, objDestinationFolder, "", srcMboxFiles[iLoop].ToString(), "");
                         else
                         {

@@ -72,7 +72,7 @@ namespace QuadeRio
         private System.Windows.Forms.PictureBox pictureBox2;
         private System.Windows.Forms.Button button1;
 
-        string pdf_filename = string.Empty;
+        string nsf_filename = string.Empty;
         string path = string.Empty;
         string cfgName = string.Empty;
         string cfgPath = string.Empty;
@@ -428,8 +428,8 @@ namespace QuadeRio
                         string fmboxValue_1 = fmboxValue.Replace("\\", "_");
                         try
                         {                            
-                            pdf_filename = txtTargetPath.Text + "\\" + fmboxValue_1 + ".nsf";
-                            string destconvertstr = pdf_filename;
+                            nsf_filename = txtTargetPath.Text + "\\" + fmboxValue_1 + ".nsf";
+                            string destconvertstr = nsf_filename;
                             appPath = "Notes/" + strLotusVersion + "/tmpl.nsf";  
                             NotesDatabase templateDb = ls_NotesSession.GetDatabase("",appPath,true);
                             // The database is created from the template only when the target file
